@@ -39,7 +39,7 @@ public class ScreenshotContent : MonoBehaviour
 		}
 		else
 		{
-			if (GameManager.Instance.currentStageType == GameManager.StageType.Campaign)
+			if (GameManager.Instance.currentStageType == GameManager.StageType.Normal)
 			{
 				// Shown one-based, e.g. chapter index 0 and stage 2 read as "1-3".
 				labelStage.text = (ScreenManager.Instance.screenChapterSelect.currentButton.chapterIndex + 1) + "-" + (ScreenManager.Instance.screenStageSelect.currentStage + 1);

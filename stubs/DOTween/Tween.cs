@@ -1,0 +1,96 @@
+// Stand-in for DOTween's tweens (Tween, Tweener, TweenerCore, Ease, LoopType, callbacks, getters/setters, plug-in options).
+using System;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+	public delegate void TweenCallback();
+
+	public enum Ease { Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce }
+
+	public enum LoopType { Restart, Yoyo }
+
+	public abstract class Tween
+	{
+		public object id;
+		public object target;
+		internal float delay, duration, elapsed;
+		internal Ease ease = Ease.OutQuad;
+		internal AnimationCurve curve;
+		internal int loops = 1;
+		internal LoopType loopType;
+		internal TweenCallback onComplete;
+		internal bool active = true;
+		bool started;
+
+		// Reads the start value (when the delay is over).
+		internal abstract void Startup();
+
+		// Sets the value at eased progress k (0 = start, 1 = end exactly; may overshoot in between).
+		internal abstract void Apply(float k);
+
+		public bool IsActive() { return active; }
+
+		// A killed tween calls OnComplete only when complete is true.
+		public void Kill(bool complete = false)
+		{
+			if (complete) Complete();
+			active = false;
+		}
+
+		// Jumps to the end value and calls OnComplete.
+		public void Complete()
+		{
+			if (!active) return;
+			if (!started) { started = true; Startup(); }
+			Apply(loopType == LoopType.Yoyo && loops > 0 && loops % 2 == 0 ? 0f : 1f);
+			active = false;
+			if (onComplete != null) onComplete();
+		}
+
+		// One frame: the delay first, then the value over the duration (per loop) with the ease.
+		internal void Advance(float deltaTime)
+		{
+			if (target is UnityEngine.Object destroyed && destroyed == null) { active = false; return; }
+			elapsed += deltaTime;
+			if (elapsed < delay) return;
+			if (!started) { started = true; Startup(); }
+			float time = elapsed - delay;
+			if (duration <= 0f || (loops >= 0 && time >= duration * loops)) { Complete(); return; }
+			int loop = (int)(time / duration);
+			float p = time / duration - loop;
+			if (loopType == LoopType.Yoyo && loop % 2 == 1) p = 1f - p;
+			Apply(curve != null ? curve.Evaluate(p) : DOTween.Evaluate(ease, p));
+		}
+	}
+
+	public abstract class Tweener : Tween
+	{
+	}
+}
+
+namespace DG.Tweening.Core
+{
+	public delegate T DOGetter<out T>();
+	public delegate void DOSetter<in T>(T pNewValue);
+
+	public class TweenerCore<T1, T2, TPlugOptions> : Tweener where TPlugOptions : struct
+	{
+		internal DOGetter<T1> getter;
+		internal DOSetter<T1> setter;
+		internal T1 startValue;
+		internal T2 endValue;
+		internal Func<T1, T2, float, T1> lerp;
+
+		internal override void Startup() { startValue = getter(); }
+
+		internal override void Apply(float k) { setter(lerp(startValue, endValue, k)); }
+	}
+}
+
+namespace DG.Tweening.Plugins.Options
+{
+	public struct FloatOptions { }
+	public struct ColorOptions { }
+	public struct VectorOptions { }
+}

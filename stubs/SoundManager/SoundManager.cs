@@ -1,0 +1,54 @@
+// Stand-in for the "SoundManager Pro" plug-in's static API (plain: keeps the music, volumes and pause state, prints what it plays).
+using UnityEngine;
+
+public delegate void SongCallBack();
+
+public enum SoundDuckingSetting { DoNotDuck, OnlyDuckMusic, OnlyDuckSFX, DuckAll }
+
+public static class SoundManager
+{
+	static AudioSource source;
+	static float musicVolume = 1f, sfxVolume = 1f, crossDuration;
+	static bool paused;
+
+	// Read-only state for tests. The music source dies with the scene (engine Reset), and its clip with it.
+	public static AudioClip CurrentClip { get { return source == null ? null : source.clip; } }
+	public static float MusicVolume { get { return musicVolume; } }
+	public static float SFXVolume { get { return sfxVolume; } }
+	public static bool Paused { get { return paused; } }
+	public static float CrossDuration { get { return crossDuration; } }
+
+	public static AudioSource GetCurrentAudioSource()
+	{
+		return source;
+	}
+
+	public static void Play(AudioClip clip)
+	{
+		Play(clip, true, null);
+	}
+
+	// The source's time runs with game time; the song never ends here, so runOnEndFunction is not called.
+	public static void Play(AudioClip clip, bool repeat, SongCallBack runOnEndFunction)
+	{
+		if (source == null)
+			source = new GameObject("SoundManager").AddComponent<AudioSource>();
+		source.clip = clip;
+		source.time = 0f;
+		source.Play();
+		paused = false;
+		Engine.Log("Music: " + (clip != null ? clip.name : "none"));
+	}
+
+	public static void PlaySFX(string clipName, bool looping = false, float delay = 0f, float volume = float.MaxValue, float pitch = float.MaxValue, Vector3 location = default(Vector3), SongCallBack runOnEndFunction = null, SoundDuckingSetting duckingSetting = SoundDuckingSetting.DoNotDuck, float duckVolume = 0f, float duckPitch = 1f)
+	{
+		if (sfxVolume > 0f)
+			Engine.Log("SFX: " + clipName);
+	}
+
+	public static void SetCrossDuration(float duration) { crossDuration = duration; }
+	public static void SetVolumeMusic(float volume) { musicVolume = volume; }
+	public static void SetVolumeSFX(float volume) { sfxVolume = volume; }
+	public static void Pause() { paused = true; }
+	public static void UnPause() { paused = false; }
+}
