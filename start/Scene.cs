@@ -533,7 +533,19 @@ public static partial class Scene
 
 	static GameObject FindActive(string name, int n)
 	{
-		return Engine.Objects.Where(o => o.name == name && o.activeInHierarchy).Skip(n - 1).FirstOrDefault();
+		return InOrder().Where(o => o.name == name && o.activeInHierarchy).Skip(n - 1).FirstOrDefault();
+	}
+
+	/// <summary>Every object in the hierarchy's order: parents first, then their children in order.</summary>
+	static IEnumerable<GameObject> InOrder()
+	{
+		Stack<Transform> stack = new Stack<Transform>(Engine.Objects.Where(o => o.transform.parent == null).Select(o => o.transform).Reverse());
+		while (stack.Count > 0)
+		{
+			Transform t = stack.Pop();
+			yield return t.gameObject;
+			for (int i = t.childCount - 1; i >= 0; i--) stack.Push(t.GetChild(i));
+		}
 	}
 
 	/// <summary>NGUI's press, release and click, as a finger would.</summary>
@@ -582,7 +594,7 @@ public static partial class Scene
 	public static string Look()
 	{
 		StringBuilder sb = new StringBuilder();
-		foreach (GameObject go in Engine.Objects.Where(o => o.activeInHierarchy).ToList())
+		foreach (GameObject go in InOrder().Where(o => o.activeInHierarchy).ToList())
 		{
 			IScreen screen = go.GetComponents<MonoBehaviour>().OfType<IScreen>().FirstOrDefault();
 			if (screen == null || !Shown((MonoBehaviour)screen)) continue;
@@ -606,6 +618,19 @@ public static partial class Scene
 						if (stage.players[p].indexVertical == i && stage.players[p].indexHorizontal == j) cells[j] = (p + 1).ToString();
 				}
 				sb.AppendLine("  " + string.Join(" ", cells.Select(c => c.PadRight(2))));
+			}
+		}
+		ScreenWorkshop workshop = ScreenManager.Instance.screenWorkshop;
+		if (workshop.panelEditor.activeInHierarchy)
+		{
+			// The editor's board, as ButtonFloorWorkshop N counts its cells: row by row.
+			string[,] floors = WorkshopManager.Instance.floorsString;
+			sb.AppendLine("workshop board:");
+			for (int i = 0; i < floors.GetLength(0); i++)
+			{
+				string[] cells = new string[floors.GetLength(1)];
+				for (int j = 0; j < cells.Length; j++) cells[j] = (floors[i, j] ?? "E").PadRight(2);
+				sb.AppendLine("  " + string.Join(" ", cells));
 			}
 		}
 		return sb.ToString().TrimEnd();
