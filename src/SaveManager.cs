@@ -307,20 +307,20 @@ public class SaveManager : MonoBehaviour
 
         if (ES2.Exists("Music"))
         {
-            music = ES2.Load<bool>("Music");
+            Music = ES2.Load<bool>("Music");
         }
         else
         {
-            music = true;
+            Music = true;
         }
 
         if (ES2.Exists("Sound"))
         {
-            sound = ES2.Load<bool>("Sound");
+            Sound = ES2.Load<bool>("Sound");
         }
         else
         {
-            sound = true;
+            Sound = true;
         }
 
         if (ES2.Exists("Rated2"))

@@ -145,6 +145,7 @@ public partial class ScreenCustomize : MonoBehaviour, IScreen
         gameObject.SetActive(true);
         content.SetLocalPositionX(600f);
         AnimateOpen();
+        indexCentered = SaveManager.Instance.Skin;
 
         if (!created)
         {
@@ -335,6 +336,7 @@ public partial class ScreenCustomize : MonoBehaviour, IScreen
                 }
 
                 buttonSelected.SetActive(true);
+                lockObject.SetActive(false);
             }
         }
     }
@@ -460,6 +462,7 @@ public partial class ScreenCustomize : MonoBehaviour, IScreen
         buttonRate.SetActive(false);
         buttonLike.SetActive(false);
         buttonSelect.SetActive(true);
+        lockObject.SetActive(false);
     }
 
 }

@@ -404,7 +404,7 @@ public class ServerManager : MonoBehaviour
 				string[] likesDislikes = www.text.Split(new char[] {','} );
 				//Atualiza a fase atual caso seja a mesma
 				//Se nao atualizar a fase myStages
-				if(StageManager.Instance.currentStageOriginal.id.ToString() == idStage)
+				if(StageManager.Instance.currentStageOriginal != null && StageManager.Instance.currentStageOriginal.id.ToString() == idStage)
 				{
 					StageManager.Instance.currentStageOriginal.SetMyStageLikes(int.Parse(likesDislikes[0]), int.Parse(likesDislikes[1]));
 					ScreenManager.Instance.screenIngame.ShowLikesDislikes();

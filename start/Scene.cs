@@ -149,7 +149,9 @@ public static partial class Scene
 		{
 			PlayerSkin skin = Add<PlayerSkin>("Player Skin - " + i, prefabs);
 			skin.id = i;
-			skin.price = i == 0 ? 0 : 100 + 50 * i;
+			// Achievement skins cost nothing: unlocking one goes through SaveManager.BuySkin too.
+			skin.achievementSkin = i >= 31 && i <= 37;
+			skin.price = i == 0 || skin.achievementSkin ? 0 : 100 + 50 * i;
 			stages.playerSkins.Add(skin);
 		}
 
@@ -174,6 +176,7 @@ public static partial class Scene
 		Buttons(screens.screenAbout, screens.screenAbout.content, "ButtonBack", "ButtonMusic", "ButtonSound1", "ButtonSound2");
 		screens.screenLevelComplete = BuildLevelComplete(root.transform);
 		screens.screenIngame = BuildIngame(root.transform, screens, stages, analytics);
+		game.labelCurrentIndex = Label("labelCurrentIndex", screens.screenIngame.transform);
 		screens.screenWorkshop = BuildWorkshop(root.transform, prefabs, workshopManager);
 		screens.screenStageSelect = BuildStageSelect(root.transform);
 		screens.screenChapterSelect = BuildChapterSelect(root.transform);
@@ -217,7 +220,7 @@ public static partial class Scene
 		T tile = Add<T>(name, parent);
 		UISprite sprite = Add<UISprite>("sprite", tile.transform);
 		ThemeSelector theme = tile.GetComponent<ThemeSelector>();
-		if (theme != null) theme.sprite = sprite;
+		if (theme != null) { theme.sprite = sprite; theme.normalSprite = name; theme.halloweenSprite = name + "Halloween"; }
 		return tile;
 	}
 
@@ -272,11 +275,14 @@ public static partial class Scene
 		customize.centerOn = customize.grid.gameObject.AddComponent<UICenterOnChild>();
 		customize.scaleOnCenter = customize.grid.gameObject.AddComponent<UIScaleOnCenter>();
 		customize.scaleOnCenter.enabled = false;
-		customize.buttonRandom = Obj("?", customize.gridTransform).transform;
+		// Every skin button stays active, as a drag would bring any of them in view to be tapped.
+		customize.scaleOnCenter.modifierVal = -100f;
+		customize.buttonRandom = Add<UIButton>("?", customize.gridTransform).transform;
 		customize.buttonRandom.gameObject.AddComponent<UICenterOnClick>();
 
 		// The skin button that the grid pools: a lock child, centred on a tap.
 		ButtonSkin buttonSkin = Add<ButtonSkin>("ButtonSkin", prefabs);
+		buttonSkin.gameObject.AddComponent<UIButton>();
 		buttonSkin.gameObject.AddComponent<UICenterOnClick>();
 		Obj("Lock", buttonSkin.transform).SetActive(false);
 		customize.buttonSkin = buttonSkin.transform;
@@ -286,8 +292,15 @@ public static partial class Scene
 
 		customize.buttonSelect = Button("ButtonSelect", content, customize).gameObject;
 		customize.buttonBuy = Button("ButtonBuy", content, customize).gameObject;
+		customize.labelPrice = Label("labelPrice", customize.buttonBuy.transform);
 		customize.buttonLike = Button("ButtonLike", content, customize).gameObject;
 		customize.buttonRate = Button("ButtonRate", content, customize).gameObject;
+		customize.buttonSelected = Obj("buttonSelected", content);
+		Label("labelSelected", customize.buttonSelected.transform).text = "Selected";
+		UILabel labelLock = Label("labelLock", content);
+		labelLock.text = "Locked";
+		customize.lockObject = labelLock.gameObject;
+		foreach (GameObject b in new[] { customize.buttonSelect, customize.buttonBuy, customize.buttonLike, customize.buttonRate, customize.buttonSelected, customize.lockObject }) b.SetActive(false);
 		Buttons(customize, content, "ButtonShop", "ButtonBack");
 		customize.contentPopupStylist = Obj("contentPopupStylist", customize.transform).transform;
 		customize.spriteBackgroundMask = Add<UISprite>("spriteBackgroundMask", customize.contentPopupStylist);
@@ -343,11 +356,13 @@ public static partial class Scene
 		ingame.popupAskSolutionObjects = Obj("popupAskSolutionObjects", ingame.transform).transform;
 		ingame.spriteBackgroundMask = Add<UISprite>("spriteBackgroundMask", ingame.popupAskSolutionObjects);
 		ingame.popupAskSolution = Obj("popupAskSolution", ingame.popupAskSolutionObjects).transform;
+		Label("labelAskSolution", ingame.popupAskSolution).text = Localization.Get("AskSolution");
 		Buttons(ingame, ingame.popupAskSolution, "ButtonYesSolution", "ButtonNoThanks");
 		ingame.popupAskSolutionObjects.gameObject.SetActive(false);
 
 		ingame.popupBuySolution = Obj("popupBuySolution", ingame.transform).transform;
 		ingame.spriteBackgroundMask2 = Add<UISprite>("spriteBackgroundMask2", ingame.popupBuySolution);
+		Label("labelBuySolutions", ingame.popupBuySolution).text = Localization.Get("BuySolutions");
 		Buttons(ingame, ingame.popupBuySolution, "ButtonBackBuySolution");
 		ingame.labelsPrices = new UILabel[3];
 		ingame.labelsQtys = new UILabel[3];
@@ -366,6 +381,7 @@ public static partial class Scene
 		ingame.halloweenEinstein = Obj("halloweenEinstein", ingame.npc);
 		ingame.popupNeedHelp = Obj("popupNeedHelp", ingame.npc).transform;
 		ingame.lblNeedHelp = Label("lblNeedHelp", ingame.popupNeedHelp);
+		ingame.lblNeedHelp.text = Localization.Get("NeedHelp");
 		ingame.spriteDialog = Add<UISprite>("spriteDialog", ingame.popupNeedHelp);
 		ingame.spriteDialogBack = Add<UISprite>("spriteDialogBack", ingame.popupNeedHelp);
 		UIButton help = Button("ButtonHelp", ingame.popupNeedHelp, ingame);
@@ -437,6 +453,12 @@ public static partial class Scene
 		workshop.buttonMyLevelPrefab = myLevel.transform;
 		ButtonStageTop10 top10 = Add<ButtonStageTop10>("ButtonPlayTop10", prefabs);
 		top10.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(workshop, "ButtonPlayTop10"));
+		// The "new" mark and the crown as labels, so that look shows them.
+		UILabel labelNew = Label("labelNew", top10.transform), labelCrown = Label("labelCrown", top10.transform);
+		labelNew.text = "new";
+		labelCrown.text = "crown";
+		top10.newObject = labelNew.gameObject;
+		top10.crown = labelCrown.gameObject;
 		workshop.buttonStageTop10Prefab = top10.transform;
 		return workshop;
 	}
@@ -484,6 +506,11 @@ public static partial class Scene
 			chapter.spriteButton.color = chapterColors[i];
 			chapter.spriteRibbon = Add<UISprite>("spriteRibbon", chapter.transform);
 			chapter.spriteRibbon.color = Shade(chapterColors[i], 0.8f);
+			// The price shows while locked, the completed stages once unlocked.
+			chapter.priceInfo = Obj("priceInfo", chapter.transform);
+			chapter.labelPrice = Label("labelPrice", chapter.priceInfo.transform);
+			chapter.stagesInfo = Obj("stagesInfo", chapter.transform);
+			chapter.labelStages = Label("labelStages", chapter.stagesInfo.transform);
 			chapter.colorHeight = Shade(chapterColors[i], 0.8f);
 			chapter.colorHeightDark = Shade(chapterColors[i], 0.6f);
 		}
@@ -620,6 +647,10 @@ public static partial class Scene
 				sb.AppendLine("  " + string.Join(" ", cells.Select(c => c.PadRight(2))));
 			}
 		}
+		// The hint's arrow (its rotation: 0 right, 90 up, 180 left, 270 down) and wrong mark.
+		ScreenIngame ingame = ScreenManager.Instance.screenIngame;
+		if (ingame.arrow.gameObject.activeInHierarchy) sb.AppendLine("arrow: " + new[] { "right", "up", "left", "down" }[(int)ingame.arrow.localEulerAngles.z / 90 % 4]);
+		if (ingame.wrong.gameObject.activeInHierarchy) sb.AppendLine("wrong move");
 		ScreenWorkshop workshop = ScreenManager.Instance.screenWorkshop;
 		if (workshop.panelEditor.activeInHierarchy)
 		{
@@ -641,6 +672,7 @@ public static partial class Scene
 	{
 		FieldInfo content = screen.GetType().GetField("content");
 		Transform t = content != null ? content.GetValue(screen) as Transform : null;
-		return t == null || t.gameObject.activeInHierarchy;
+		// The skin notification shows without the loading popup.
+		return t == null || t.gameObject.activeInHierarchy || screen is ScreenPopup && ((ScreenPopup)screen).notification.gameObject.activeInHierarchy;
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Heyzap ads SDK (plain: a fetched video is always available; showing it completes at once).
+// Stand-in for the Heyzap ads SDK (plain: a fetch with a connection makes one video available; showing it completes at once).
 using System.Collections.Generic;
 
 public class HeyzapAds
@@ -21,8 +21,14 @@ public class HZIncentivizedAd
 
 	public static void setDisplayListener(AdDisplayListener displayListener) { listener = displayListener; }
 
+	// Without a connection no video comes.
 	public static void fetch(string tag)
 	{
+		if (UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable)
+		{
+			Tell("fetch_failed", tag);
+			return;
+		}
 		available.Add(tag);
 		Tell("available", tag);
 	}

@@ -101,7 +101,8 @@ public class StagesServer
 	{
 		lock (stages)
 		{
-			Entry e = new Entry { id = stages.Count == 0 ? 1 : stages.Max(s => s.id) + 1, stage = stageString, solution = solution };
+			// Ids start above the campaign's stage ids: both key the save's "Stg"+id flags.
+			Entry e = new Entry { id = stages.Count == 0 ? 1000 : stages.Max(s => s.id) + 1, stage = stageString, solution = solution };
 			stages.Add(e);
 			Save();
 			return e.id;

@@ -111,7 +111,7 @@ public static class Unibiller
 	// Nothing was ever bought for real, so there is nothing to restore.
 	public static void restoreTransactions()
 	{
-		Raise(ref onTransactionsRestored, true);
+		Raise(ref onTransactionsRestored, false);
 	}
 
 	// Test hooks only: nothing in the game or scene calls these.
