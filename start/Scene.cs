@@ -59,7 +59,8 @@ public static partial class Scene
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			if (f.DeclaringType.Namespace == "UnityEngine" || nguiSlots.Contains(f.DeclaringType.Name)) continue;
-			if (f.GetValue(c) != null && !(f.GetValue(c) is UnityEngine.Object && (UnityEngine.Object)f.GetValue(c) == null)) continue;
+			object value = f.GetValue(c);
+			if (value is UnityEngine.Object ? (UnityEngine.Object)value != null : value != null) continue;
 			Type t = f.FieldType;
 			if (t == typeof(AnimationCurve)) f.SetValue(c, AnimationCurve.Linear(0f, 0f, 1f, 1f));
 			else if (t == typeof(GameObject)) f.SetValue(c, Obj(f.Name, c.transform));
@@ -133,8 +134,7 @@ public static partial class Scene
 		SteppedFloor stepped = Tile<SteppedFloor>("SteppedFloor", prefabs);
 		stepped.cachedTransform = stepped.transform;
 		prefabManager.steppedFloor = stepped.transform;
-		Portal portal = Tile<Portal>("Portal", prefabs);
-		portal.gameObject.AddComponent<ThemeSelector>();
+		Portal portal = Tile<ThemeSelector>("Portal", prefabs).gameObject.AddComponent<Portal>();
 		portal.cachedTransform = portal.transform;
 		prefabManager.portal = portal.transform;
 		prefabManager.dirDown = Tile<ThemeSelector>("DirDown", prefabs).transform;
@@ -235,7 +235,9 @@ public static partial class Scene
 		Buttons(dalrimex, dalrimex.buttonOk.transform, "ButtonOk");
 		dalrimex.buttonsRate = Obj("buttonsRate", dalrimex.content);
 		Buttons(dalrimex, dalrimex.buttonsRate.transform, "ButtonYes", "ButtonOk");
-		FillAll(dalrimex.content.gameObject);
+		dalrimex.popup = Obj("popup", dalrimex.content).transform;
+		dalrimex.npc = Obj("npc", dalrimex.content).transform;
+		dalrimex.spriteBackgroundMask = Add<UISprite>("spriteBackgroundMask", dalrimex.content);
 		dalrimex.content.gameObject.SetActive(false);
 
 		PopupBankManager bank = Add<PopupBankManager>("PopupBankManager", parent);
@@ -245,13 +247,10 @@ public static partial class Scene
 		Buttons(bank, bank.buttonsBuy.transform, "ButtonBuy", "ButtonNo");
 		bank.buttonOk = Obj("buttonOk", bank.content);
 		Buttons(bank, bank.buttonOk.transform, "ButtonOk");
-		bank.content.gameObject.SetActive(false);
-		dalrimex.popup = Obj("popup", dalrimex.content).transform;
-		dalrimex.npc = Obj("npc", dalrimex.content).transform;
 		bank.popup = Obj("popup", bank.content).transform;
 		bank.npc = Obj("npc", bank.content).transform;
-		dalrimex.spriteBackgroundMask = Add<UISprite>("spriteBackgroundMask", dalrimex.content);
 		bank.spriteBackgroundMask = Add<UISprite>("spriteBackgroundMask", bank.content);
+		bank.content.gameObject.SetActive(false);
 
 		ScreenPopup popup = Add<ScreenPopup>("ScreenPopup", parent);
 		popup.content = Obj("content", popup.transform).transform;
@@ -644,7 +643,7 @@ public static partial class Scene
 					for (int p = 0; p < stage.players.Count; p++)
 						if (stage.players[p].indexVertical == i && stage.players[p].indexHorizontal == j) cells[j] = (p + 1).ToString();
 				}
-				sb.AppendLine("  " + string.Join(" ", cells.Select(c => c.PadRight(2))));
+				sb.AppendLine(Row(cells));
 			}
 		}
 		// The hint's arrow (its rotation: 0 right, 90 up, 180 left, 270 down) and wrong mark.
@@ -660,11 +659,17 @@ public static partial class Scene
 			for (int i = 0; i < floors.GetLength(0); i++)
 			{
 				string[] cells = new string[floors.GetLength(1)];
-				for (int j = 0; j < cells.Length; j++) cells[j] = (floors[i, j] ?? "E").PadRight(2);
-				sb.AppendLine("  " + string.Join(" ", cells));
+				for (int j = 0; j < cells.Length; j++) cells[j] = floors[i, j] ?? "E";
+				sb.AppendLine(Row(cells));
 			}
 		}
 		return sb.ToString().TrimEnd();
+	}
+
+	/// <summary>One row of a board: its cells' codes, two characters each.</summary>
+	static string Row(string[] cells)
+	{
+		return "  " + string.Join(" ", cells.Select(c => c.PadRight(2)));
 	}
 
 	/// <summary>A screen is shown while it is active and, where it has a content object, that is too.</summary>
