@@ -13,7 +13,7 @@ public partial class PopupBankManager : MonoBehaviour, IScreen
 	public GameObject buttonOk;
 
 	/// <summary>
-	/// Set by Show and never cleared, so EndHide never deactivates content after the first Show.
+	/// Set by Show and cleared by Hide, so EndHide deactivates content unless a Show came in the meantime.
 	/// </summary>
 	private bool startOpen;
 

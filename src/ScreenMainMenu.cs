@@ -25,12 +25,11 @@ public class ScreenMainMenu : MonoBehaviour, IScreen
 		content.DOLocalMoveX(-600f, 0.3f).SetEase(Ease.InBack).OnComplete(EndHide);
 	}
 
-	// On a phone this would leave the game; here it only says so.
 	public void Back()
 	{
 		if (!ScreenManager.Instance.Animating)
 		{
-			print("Quit");
+			Application.Quit();
 		}
 	}
 

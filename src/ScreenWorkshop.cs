@@ -624,11 +624,6 @@ public class ScreenWorkshop : MonoBehaviour, IScreen
 		Search(UIInput.current.value);
 	}
 
-	public void ButtonSearch()
-	{
-		Search(inputSearch.value);
-	}
-
 	void Search(string code)
 	{
 		code = code.Trim();

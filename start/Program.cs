@@ -48,6 +48,7 @@ public static class Program
 			if (line == "quit") break;
 			string answer = Scene.Command(line);
 			if (answer != null) Console.WriteLine(answer);
+			if (Engine.HasQuit) break;
 		}
 
 		if (server != null) server.Stop();

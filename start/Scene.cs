@@ -424,7 +424,7 @@ public static partial class Scene
 			Label("floor", pick.transform).text = code;
 		}
 		Buttons(workshop, editor, "ButtonWidthPlus", "ButtonWidthMinus", "ButtonHeightPlus", "ButtonHeightMinus",
-			"ButtonClear", "ButtonTest", "ButtonMyLevels", "ButtonTop10", "ButtonRandom", "ButtonSearch");
+			"ButtonClear", "ButtonTest", "ButtonMyLevels", "ButtonTop10", "ButtonRandom");
 		workshop.inputSearch = Add<UIInput>("InputSearch", editor);
 		workshop.inputSearch.onSubmit.Add(new EventDelegate(workshop, "InputSearch"));
 		manager.stageParent = Obj("WorkshopStageParent", editor).transform;

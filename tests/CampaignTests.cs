@@ -6,12 +6,6 @@ using Xunit;
 
 public class CampaignTests
 {
-	// Solutions' letters as the keys that play them.
-	static void Play(TestGame game, string moves)
-	{
-		foreach (char c in moves) game.Do("key " + "daws"["rlud".IndexOf(c)]);
-	}
-
 	static string At(int player)
 	{
 		Player p = GameManager.Instance.currentStage.players[player];
@@ -131,7 +125,7 @@ public class CampaignTests
 		using (TestGame game = new TestGame())
 		{
 			game.Do("tap ButtonPlay", "tap ButtonChapter", "tap ButtonStage");
-			Play(game, "rdl");
+			game.Play("rdl");
 			string look = game.Look();
 			Assert.Contains("[ScreenLevelComplete]", look);
 			Assert.Contains("labelEarnedCoins: +150", look);
@@ -142,13 +136,13 @@ public class CampaignTests
 			// A replay pays nothing.
 			game.Do("tap ButtonRestart");
 			Assert.DoesNotContain("[ScreenLevelComplete]", game.Look());
-			Play(game, "rdl");
+			game.Play("rdl");
 			Assert.DoesNotContain("labelEarnedCoins", game.Look());
 			Assert.Equal(150, SaveManager.Instance.Money);
 
 			game.Do("tap ButtonNext");
 			Assert.Contains("labelStage: 1-2", game.Look());
-			Play(game, "rdlu");
+			game.Play("rdlu");
 			game.Do("tap ButtonMenu");
 			look = game.Look();
 			Assert.Contains("[ScreenStageSelect]", look);
@@ -156,7 +150,7 @@ public class CampaignTests
 			Assert.True(ScreenManager.Instance.screenStageSelect.buttonsStage[1].spriteStar.enabled);
 
 			game.Do("tap ButtonStage 3");
-			Play(game, "lurdrdl");
+			game.Play("lurdrdl");
 			Assert.Equal(450, SaveManager.Instance.Money);
 			game.Do("tap ButtonNext");
 			Assert.Contains("[ScreenStageSelect]", game.Look());
@@ -172,17 +166,17 @@ public class CampaignTests
 		using (TestGame game = new TestGame(testMode: true))
 		{
 			game.Do("input InputSelectStage 2");
-			Play(game, "r");
+			game.Play("r");
 			Assert.Equal("0,2", At(0));
-			Play(game, "dlu");
+			game.Play("dlu");
 			Assert.Equal("1,0", At(0));
 			Assert.Equal("S", Tile(0, 0));
-			Play(game, "r");
+			game.Play("r");
 			Assert.Equal("1,0", At(0));
 			AssertTurnEnded();
 
 			game.Do("input InputSelectStage 4");
-			Play(game, "r");
+			game.Play("r");
 			Assert.Equal("0,1", At(0));
 			Assert.Equal("0,2", At(1));
 
@@ -204,15 +198,15 @@ public class CampaignTests
 		using (TestGame game = new TestGame(testMode: true))
 		{
 			game.Do("input InputSelectStage 7");
-			Play(game, "u");
+			game.Play("u");
 			Assert.Equal("2,0", At(0));
 
 			// Up onto the down arrow whose way down is stepped: the slide stops on it.
 			game.Do("input InputSelectStage 13");
-			Play(game, "dru");
+			game.Play("dru");
 			Assert.Equal("2,3", At(0));
 			// Up onto the right arrow at row 1, column 1, then right to the edge.
-			Play(game, "lu");
+			game.Play("lu");
 			Assert.Equal("1,3", At(0));
 			Assert.Equal("DR", Tile(1, 1));
 			AssertTurnEnded();
@@ -225,13 +219,13 @@ public class CampaignTests
 		using (TestGame game = new TestGame(testMode: true))
 		{
 			game.Do("input InputSelectStage 11");
-			Play(game, "rdl");
+			game.Play("rdl");
 			// Player 1 went left into the portal at row 1 and on out of the one at row 0, column 0.
 			Assert.Equal("0,0", At(0));
 			Assert.Equal("S", Tile(1, 2));
 
 			// Player 2 enters that portal while player 1 stands on its exit: it stops on the entry.
-			Play(game, "ur");
+			game.Play("ur");
 			Assert.Equal("1,1", At(1));
 			Assert.Equal("0,0", At(0));
 			AssertTurnEnded();
@@ -244,17 +238,17 @@ public class CampaignTests
 		using (TestGame game = new TestGame(testMode: true))
 		{
 			game.Do("input InputSelectStage 18");
-			Play(game, "dlu");
+			game.Play("dlu");
 			// BH at row 0, column 0 stops the move up into it.
 			Assert.Equal("1,0", At(0));
-			Play(game, "rdr");
+			game.Play("rdr");
 			// BV at row 2, column 3 stops the move right into it.
 			Assert.Equal("2,2", At(0));
-			Play(game, "dru");
+			game.Play("dru");
 			// Up through the BV; left through the BH at column 2 onto the one at column 0.
 			Assert.Equal("0,3", At(0));
 			Assert.Equal("S", Tile(2, 3));
-			Play(game, "l");
+			game.Play("l");
 			Assert.Equal("0,0", At(0));
 			Assert.Equal(GameManager.Instance.currentStage.qtyEmptyFloor + 1, GameManager.Instance.qtyEmptyFloorStepped);
 		}

@@ -34,15 +34,15 @@ public class SharedLevelTests
 			// A level with an unknown tile code is flagged and offers the update.
 			Assert.True(SaveManager.Instance.top10Stages[1].isInvalid);
 			game.Do("tap ButtonPlayTop10 2");
-			Assert.True(WorkshopTests.Shows(game, "UpdateYourGame"));
+			Assert.True(game.Shows("UpdateYourGame"));
 			game.Do("tap ButtonNo", "tap ButtonPlayTop10 1");
 			Assert.Equal(GameManager.StageType.Top10, GameManager.Instance.currentStageType);
-			WorkshopTests.Play(game, "rdl");
+			game.Play("rdl");
 			Assert.True(ScreenManager.Instance.screenWorkshop.currentButtonTop10.crown.activeSelf);
 			// Next skips the invalid level.
 			game.Do("tap ButtonNext");
 			Assert.Contains("labelCode: 000RU", game.Look());
-			WorkshopTests.Play(game, "l");
+			game.Play("l");
 			game.Do("tap ButtonNext");
 			look = game.Look();
 			Assert.Equal(2, Count(look, "labelCrown: crown"));
@@ -68,7 +68,7 @@ public class SharedLevelTests
 			{
 				Assert.Equal(GameManager.StageType.Random, GameManager.Instance.currentStageType);
 				// "rdl" solves the 2x2 level, "l" the other; a blocked move does nothing.
-				WorkshopTests.Play(game, StageManager.Instance.currentStageOriginal.id == 1000 ? "rdl" : "l");
+				game.Play(StageManager.Instance.currentStageOriginal.id == 1000 ? "rdl" : "l");
 				Assert.Equal(i == 12, StageManager.Instance.playerSkins[StoreManager.skinRandomLevels].unlocked);
 				game.Do("tap ButtonNext");
 				if (i == 2)
@@ -94,9 +94,9 @@ public class SharedLevelTests
 			Assert.Contains("labelCode: 000RS", game.Look());
 			Assert.Contains("board 2x2 (0/3 stepped)", game.Look());
 			game.Do("tap ButtonBack", "input InputSearch ZZZZZ");
-			Assert.True(WorkshopTests.Shows(game, "StageDontExist"));
+			Assert.True(game.Shows("StageDontExist"));
 			game.Do("tap ButtonOk", "input InputSearch 000RT");
-			Assert.True(WorkshopTests.Shows(game, "UpdateYourGame"));
+			Assert.True(game.Shows("UpdateYourGame"));
 			game.Do("tap ButtonYes");
 			Assert.Contains("OpenURL: " + SaveManager.Instance.storeUrl, game.Log.ToString());
 		}
@@ -110,7 +110,7 @@ public class SharedLevelTests
 			Seed(game);
 			ScreenLevelComplete complete = ScreenManager.Instance.screenLevelComplete;
 			game.Do("tap ButtonWorkshop", "input InputSearch 000RS");
-			WorkshopTests.Play(game, "rdl");
+			game.Play("rdl");
 			Assert.Contains("ButtonLike ButtonDislike", game.Look());
 			Assert.Equal("0", complete.labelLikes.text);
 			game.Do("tap ButtonLike");
@@ -122,7 +122,7 @@ public class SharedLevelTests
 			// Played again: the server's count, and the voted mark instead of the buttons.
 			game.Do("tap ButtonMenu", "input InputSearch 000RS");
 			Assert.Equal(1, StageManager.Instance.currentStageOriginal.likes);
-			WorkshopTests.Play(game, "rdl");
+			game.Play("rdl");
 			Assert.True(complete.voted.activeSelf);
 			Assert.False(complete.buttonsVote.activeSelf);
 		}
@@ -136,10 +136,10 @@ public class SharedLevelTests
 			Seed(game);
 			ScreenLevelComplete complete = ScreenManager.Instance.screenLevelComplete;
 			game.Do("tap ButtonWorkshop", "input InputSearch 000RU");
-			WorkshopTests.Play(game, "l");
+			game.Play("l");
 			game.Server.Stop();
 			game.Do("tap ButtonLike");
-			Assert.True(WorkshopTests.Shows(game, "VoteError"));
+			Assert.True(game.Shows("VoteError"));
 			Assert.Equal("0", complete.labelLikes.text);
 			Assert.False(StageManager.Instance.currentStageOriginal.Voted);
 
@@ -156,9 +156,9 @@ public class SharedLevelTests
 		using (TestGame game = new TestGame())
 		{
 			game.Do("tap ButtonWorkshop", "tap ButtonTop10");
-			Assert.True(WorkshopTests.Shows(game, "RetrievingInfoError"));
+			Assert.True(game.Shows("RetrievingInfoError"));
 			game.Do("tap ButtonOk", "tap ButtonRandom");
-			Assert.True(WorkshopTests.Shows(game, "RetrievingInfoError"));
+			Assert.True(game.Shows("RetrievingInfoError"));
 			Assert.DoesNotContain("[ScreenPopup]", game.Look());
 		}
 	}

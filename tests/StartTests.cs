@@ -21,7 +21,7 @@ public class StartTests
 			Assert.Equal("English", Localization.language);
 
 			game.Do("key escape");
-			Assert.Contains("Quit", game.Log.ToString());
+			Assert.True(Engine.HasQuit);
 		}
 	}
 
@@ -36,6 +36,16 @@ public class StartTests
 			Assert.False(SaveManager.Instance.Music);
 			Assert.Contains("labelMusic: Music: off", game.Look());
 			Assert.DoesNotContain("Social: achievement", game.Log.ToString());
+		}
+	}
+
+	[Fact]
+	public void APortugueseStartShowsThePortugueseTexts()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Start(language: SystemLanguage.Portuguese);
+			Assert.Contains("labelMusic: Música: ligada", game.Look());
 		}
 	}
 }

@@ -24,10 +24,10 @@ public sealed class TestGame : IDisposable
 	}
 
 	/// <summary>Starts the program again on the same save folder, as a second run would.</summary>
-	public void Start(bool testMode = false)
+	public void Start(bool testMode = false, SystemLanguage language = SystemLanguage.English)
 	{
 		Log.Clear();
-		Scene.Build(Path.Combine(Folder, "save"), SystemLanguage.English, testMode);
+		Scene.Build(Path.Combine(Folder, "save"), language, testMode);
 		Engine.Run(3f);
 	}
 
@@ -47,6 +47,18 @@ public sealed class TestGame : IDisposable
 	public string Look()
 	{
 		return Scene.Look();
+	}
+
+	/// <summary>Moves as keys: r, l, u, d.</summary>
+	public void Play(string moves)
+	{
+		foreach (char c in moves) Do("key " + "daws"["rlud".IndexOf(c)]);
+	}
+
+	/// <summary>Whether the screen shows the text of that key.</summary>
+	public bool Shows(string key)
+	{
+		return Look().Contains(Localization.Get(key));
 	}
 
 	public void Dispose()

@@ -5,20 +5,10 @@ using Xunit;
 
 public class WorkshopTests
 {
-	public static void Play(TestGame game, string moves)
-	{
-		foreach (char c in moves) game.Do("key " + "daws"["rlud".IndexOf(c)]);
-	}
-
-	public static void Put(TestGame game, int palette, params int[] cells)
+	static void Put(TestGame game, int palette, params int[] cells)
 	{
 		game.Do("tap ButtonSelectFloor " + palette);
 		foreach (int cell in cells) game.Do("tap ButtonFloorWorkshop(Clone) " + cell);
-	}
-
-	public static bool Shows(TestGame game, string key)
-	{
-		return game.Look().Contains(Localization.Get(key));
 	}
 
 	// The editor's board as the level string writes it: rows by ',', cells by ' '.
@@ -42,7 +32,7 @@ public class WorkshopTests
 	static void TestAndSave(TestGame game)
 	{
 		game.Do("tap ButtonTest");
-		Play(game, "rdl");
+		game.Play("rdl");
 		game.Do("tap ButtonYes", "tap ButtonOk");
 	}
 
@@ -61,13 +51,13 @@ public class WorkshopTests
 
 			game.Do("tap ButtonTest");
 			Assert.Contains("board 5x4 (0/16 stepped)", game.Look());
-			Play(game, "rdurdlu");
+			game.Play("rdurdlu");
 			// The last move completes it; the save offer comes a second later.
 			Input.PressKey("a");
 			Engine.Run(0.5f);
-			Assert.False(Shows(game, "SaveStage"));
+			Assert.False(game.Shows("SaveStage"));
 			Engine.Run(1f);
-			Assert.True(Shows(game, "SaveStage"));
+			Assert.True(game.Shows("SaveStage"));
 
 			game.Do("tap ButtonYes");
 			Assert.Contains(string.Format(Localization.Get("StageSaved"), "000RS"), game.Look());
@@ -93,7 +83,7 @@ public class WorkshopTests
 			TestAndSave(game);
 			// A like from a player who found it by its code.
 			game.Do("input InputSearch 000RT");
-			Play(game, "rdl");
+			game.Play("rdl");
 			game.Do("tap ButtonLike", "tap ButtonMenu", "tap ButtonMyLevels");
 			string look = game.Look();
 			Assert.Contains("labelStageName: Stage 1\n  labelStageShareCode: 000RS", look.Replace("\r", ""));
@@ -103,10 +93,10 @@ public class WorkshopTests
 			game.Do("tap ButtonPlayMyLevel 1");
 			Assert.Equal(GameManager.StageType.My, GameManager.Instance.currentStageType);
 			Assert.Contains("labelCode: 000RS", game.Look());
-			Play(game, "rdl");
+			game.Play("rdl");
 			game.Do("tap ButtonNext");
 			Assert.Contains("labelCode: 000RT", game.Look());
-			Play(game, "rdl");
+			game.Play("rdl");
 			game.Do("tap ButtonNext");
 			Assert.Contains("ButtonPlayMyLevel", game.Look());
 
@@ -129,12 +119,12 @@ public class WorkshopTests
 			// From chapter select: a tap centres the workshop item, a second opens it.
 			game.Do("tap ButtonPlay", "tap ButtonWorkshop", "tap ButtonWorkshop");
 			game.Do("tap ButtonTest");
-			Assert.True(Shows(game, "PlayerRequirement"));
+			Assert.True(game.Shows("PlayerRequirement"));
 			game.Do("tap ButtonOk");
 
 			Put(game, 2, 1, 2);
 			Put(game, 3, 3);
-			Assert.True(Shows(game, "PlayerLimit"));
+			Assert.True(game.Shows("PlayerLimit"));
 			game.Do("tap ButtonOk");
 			// A player may replace a player at the limit: the replaced one gives its count back.
 			game.Do("tap ButtonFloorWorkshop(Clone) 1");
@@ -143,10 +133,10 @@ public class WorkshopTests
 
 			Put(game, 5, 5);
 			game.Do("tap ButtonTest");
-			Assert.True(Shows(game, "PortalRequirement"));
+			Assert.True(game.Shows("PortalRequirement"));
 			game.Do("tap ButtonOk");
 			game.Do("tap ButtonFloorWorkshop(Clone) 6", "tap ButtonFloorWorkshop(Clone) 7");
-			Assert.True(Shows(game, "PortalLimit"));
+			Assert.True(game.Shows("PortalLimit"));
 			game.Do("tap ButtonOk");
 			Put(game, 1, 5);
 			Put(game, 5, 7);
@@ -196,13 +186,13 @@ public class WorkshopTests
 			SmallBoard(game);
 			game.Do("tap ButtonTest");
 			Assert.True(GameManager.Instance.workshopMode);
-			Play(game, "lr");
+			game.Play("lr");
 			Assert.Equal("r", WorkshopManager.Instance.solution);
 			game.Do("tap ButtonRestartTest");
 			Assert.Equal("", WorkshopManager.Instance.solution);
 			Assert.Contains("board 2x2 (0/3 stepped)", game.Look());
 
-			Play(game, "rdl");
+			game.Play("rdl");
 			Assert.Equal("rdl", WorkshopManager.Instance.solution);
 			// Completed: no restart until the offer is answered.
 			game.Do("tap ButtonRestartTest");
@@ -222,10 +212,10 @@ public class WorkshopTests
 			game.Do("tap ButtonWorkshop");
 			SmallBoard(game);
 			game.Do("tap ButtonTest");
-			Play(game, "rdl");
+			game.Play("rdl");
 			game.Server.Stop();
 			game.Do("tap ButtonYes");
-			Assert.True(Shows(game, "SaveStageError"));
+			Assert.True(game.Shows("SaveStageError"));
 			Assert.DoesNotContain("[ScreenPopup]", game.Look());
 			Assert.Empty(SaveManager.Instance.myStages);
 			Assert.False(ES2.Exists("Skin" + StoreManager.skinCreateWorkshop));
@@ -233,7 +223,7 @@ public class WorkshopTests
 
 			Application.internetReachability = NetworkReachability.NotReachable;
 			game.Do("tap ButtonTop10");
-			Assert.True(Shows(game, "NoConnection"));
+			Assert.True(game.Shows("NoConnection"));
 			Assert.DoesNotContain("[ScreenPopup]", game.Look());
 		}
 	}

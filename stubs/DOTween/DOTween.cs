@@ -75,18 +75,6 @@ namespace DG.Tweening
 			return count;
 		}
 
-		public static int KillAll(bool complete = false)
-		{
-			int count = 0;
-			foreach (Tween tween in Live(false).ToArray())
-			{
-				if (!tween.active) continue;
-				tween.Kill(complete);
-				count++;
-			}
-			return count;
-		}
-
 		public static bool IsTweening(object targetOrId)
 		{
 			if (targetOrId == null) return false;
@@ -177,11 +165,6 @@ namespace DG.Tweening
 		public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
 		{
 			return DOTween.To(() => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration).SetTarget(target);
-		}
-
-		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
-		{
-			return DOTween.To(() => target.localEulerAngles, x => target.localEulerAngles = x, endValue, duration).SetTarget(target);
 		}
 	}
 }

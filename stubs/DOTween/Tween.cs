@@ -29,8 +29,6 @@ namespace DG.Tweening
 		// Sets the value at eased progress k (0 = start, 1 = end exactly; may overshoot in between).
 		internal abstract void Apply(float k);
 
-		public bool IsActive() { return active; }
-
 		// A killed tween calls OnComplete only when complete is true.
 		public void Kill(bool complete = false)
 		{

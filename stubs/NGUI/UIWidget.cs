@@ -5,7 +5,6 @@ public abstract class UIRect : MonoBehaviour
 {
 	public abstract float alpha { get; set; }
 	public Transform cachedTransform { get { return transform; } }
-	public GameObject cachedGameObject { get { return gameObject; } }
 }
 
 public class UIWidget : UIRect

@@ -3,13 +3,8 @@ using UnityEngine;
 
 public static class NativeShare
 {
-	public static string LastText { get; private set; }
-	public static string LastImagePath { get; private set; }
-
 	public static void Share(string text, string imagePath)
 	{
-		LastText = text;
-		LastImagePath = imagePath;
 		Engine.Log("Share: " + text + " [" + imagePath + "]");
 	}
 }

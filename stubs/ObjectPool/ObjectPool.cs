@@ -79,23 +79,6 @@ public static class ObjectPool
 			copy.Recycle();
 	}
 
-	public static int CountSpawned<T>(this T prefab) where T : Component
-	{
-		DropDestroyed();
-		int n = 0;
-		foreach (Component p in spawned.Values)
-			if ((object)p == prefab)
-				n++;
-		return n;
-	}
-
-	public static int CountPooled<T>(this T prefab) where T : Component
-	{
-		DropDestroyed();
-		List<Component> list;
-		return pooled.TryGetValue(prefab, out list) ? list.Count : 0;
-	}
-
 	// Objects destroyed since (by the game or an engine reset) leave the pool.
 	static void DropDestroyed()
 	{

@@ -15,8 +15,6 @@ public static class SoundManager
 	public static AudioClip CurrentClip { get { return source == null ? null : source.clip; } }
 	public static float MusicVolume { get { return musicVolume; } }
 	public static float SFXVolume { get { return sfxVolume; } }
-	public static bool Paused { get { return paused; } }
-	public static float CrossDuration { get { return crossDuration; } }
 
 	public static AudioSource GetCurrentAudioSource()
 	{

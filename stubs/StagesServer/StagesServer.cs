@@ -60,28 +60,6 @@ public class StagesServer
 		listener = null;
 	}
 
-	// Static convenience: one default server at a time.
-	public static StagesServer Current { get; private set; }
-
-	public static string Start(int port, string folder)
-	{
-		Stop();
-		Current = new StagesServer(folder);
-		return Current.Start(port);
-	}
-
-	// StagesServer.Stop() stops the server the static Start started (or the one given); server.Stop() is the instance call.
-	public static void Stop(StagesServer server = null)
-	{
-		if (server == null)
-		{
-			server = Current;
-			Current = null;
-		}
-		if (server != null)
-			server.Stop();
-	}
-
 	public static int FreePort()
 	{
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);

@@ -15,8 +15,6 @@ namespace UnityEngine
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
-
 	public enum KeyCode
 	{
 		None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow,
@@ -37,11 +35,12 @@ namespace UnityEngine
 
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
 
 		public static void OpenURL(string url) { Engine.Log("OpenURL: " + url); }
+
+		/// The game ends: no frame runs after this one, and the start program exits.
+		public static void Quit() { Engine.HasQuit = true; }
 
 		/// Writes a blank PNG; a relative path is under persistentDataPath, as on phones.
 		public static void CaptureScreenshot(string path)
@@ -63,7 +62,6 @@ namespace UnityEngine
 		static readonly HashSet<int> pendingButtons = new HashSet<int>(), buttons = new HashSet<int>();
 
 		public static Vector3 mousePosition { get; set; }
-		public static int touchCount { get { return 0; } }
 
 		public static void PressKey(string key) { pendingKeys.Add(key.ToLowerInvariant()); }
 		public static void PressMouseButton(int button) { pendingButtons.Add(button); }
@@ -92,8 +90,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(Name(key)); }
 		public static bool GetKeyUp(KeyCode key) { return GetKeyDown(key); }
 		public static bool GetMouseButtonDown(int button) { return buttons.Contains(button); }
-		public static bool GetMouseButtonUp(int button) { return buttons.Contains(button); }
-		public static bool GetMouseButton(int button) { return buttons.Contains(button); }
 	}
 
 	/// Game time: Engine.Step advances 1/60 s (times timeScale).
@@ -101,10 +97,7 @@ namespace UnityEngine
 	{
 		public static float time { get { return (float)Engine.time; } }
 		public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
-		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-		public static float realtimeSinceStartup { get { return (float)Engine.realTime; } }
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get { return Engine.frame; } }
 	}
 
 	public class TextAsset : Object

@@ -6,10 +6,7 @@ using System.IO.Compression;
 namespace UnityEngine
 {
 	/// A blank placeholder clip.
-	public class AudioClip : Object
-	{
-		public static AudioClip Create(string name) { return new AudioClip { name = name }; }
-	}
+	public class AudioClip : Object { }
 
 	/// Holds its settings; while playing, time runs with game time.
 	public class AudioSource : Behaviour
@@ -34,8 +31,6 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		/// A blank (white) PNG of the texture's size.
-		public byte[] EncodeToPNG() { return BlankPng(Math.Max(1, width), Math.Max(1, height)); }
 
 		internal static byte[] BlankPng(int w, int h)
 		{
@@ -88,7 +83,6 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public float startSize = 1f, startSpeed = 5f;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }

@@ -46,9 +46,12 @@ namespace UnityEngine
 		static readonly Dictionary<Type, Messages> messageCache = new Dictionary<Type, Messages>();
 		static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
 		internal static bool begun, inStep;
-		internal static double time, realTime;
+		internal static double time;
 		internal static int frame;
 		internal const float FrameTime = 1f / 60f;
+
+		/// Set by Application.Quit; cleared by Reset.
+		public static bool HasQuit { get; internal set; }
 
 		/// Every live GameObject, in creation order.
 		public static IReadOnlyList<GameObject> Objects { get { return objects; } }
@@ -61,7 +64,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
 			objects.Clear(); ticking.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear();
 			Input.Clear();
-			begun = false; time = 0; realTime = 0; frame = 0;
+			begun = false; HasQuit = false; time = 0; frame = 0;
 			Time.timeScale = 1f;
 		}
 
@@ -76,13 +79,13 @@ namespace UnityEngine
 		/// One frame of 1/60 s: Start, Update, coroutines, due Invokes, end-of-frame coroutines, destroys, input cleared.
 		public static void Step()
 		{
+			if (HasQuit) return;
 			if (!begun) Begin();
 			inStep = true;
 			try
 			{
 				frame++;
 				time += FrameTime * Time.timeScale;
-				realTime += FrameTime;
 				Input.BeginFrame();
 				Component[] snapshot = ticking.ToArray();
 				foreach (Component c in snapshot)
