@@ -1,4 +1,4 @@
-// Stand-in for the "SoundManager Pro" plug-in's static API (plain: keeps the music, volumes and pause state, prints what it plays).
+// Stand-in for the "SoundManager Pro" plug-in's static API (plain: keeps the music and volumes, prints what it plays; nothing is heard, so cross-fades and pauses do nothing).
 using UnityEngine;
 
 public delegate void SongCallBack();
@@ -8,8 +8,7 @@ public enum SoundDuckingSetting { DoNotDuck, OnlyDuckMusic, OnlyDuckSFX, DuckAll
 public static class SoundManager
 {
 	static AudioSource source;
-	static float musicVolume = 1f, sfxVolume = 1f, crossDuration;
-	static bool paused;
+	static float musicVolume = 1f, sfxVolume = 1f;
 
 	// Read-only state for tests. The music source dies with the scene (engine Reset), and its clip with it.
 	public static AudioClip CurrentClip { get { return source == null ? null : source.clip; } }
@@ -34,7 +33,6 @@ public static class SoundManager
 		source.clip = clip;
 		source.time = 0f;
 		source.Play();
-		paused = false;
 		Engine.Log("Music: " + (clip != null ? clip.name : "none"));
 	}
 
@@ -44,9 +42,9 @@ public static class SoundManager
 			Engine.Log("SFX: " + clipName);
 	}
 
-	public static void SetCrossDuration(float duration) { crossDuration = duration; }
+	public static void SetCrossDuration(float duration) { }
 	public static void SetVolumeMusic(float volume) { musicVolume = volume; }
 	public static void SetVolumeSFX(float volume) { sfxVolume = volume; }
-	public static void Pause() { paused = true; }
-	public static void UnPause() { paused = false; }
+	public static void Pause() { }
+	public static void UnPause() { }
 }
