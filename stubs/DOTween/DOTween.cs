@@ -89,11 +89,10 @@ namespace DG.Tweening
 			tweens.RemoveAll(tween => !tween.active);
 		}
 
-		// Eases as In, Out (mirrored) and InOut (both halves) of each family.
+		// Eases as In and Out (mirrored) of each family.
 		internal static float Evaluate(Ease ease, float t)
 		{
 			string name = ease.ToString();
-			if (name.StartsWith("InOut")) { string family = name.Substring(5); return t < 0.5f ? In(family, 2f * t) / 2f : 1f - In(family, 2f - 2f * t) / 2f; }
 			if (name.StartsWith("In")) return In(name.Substring(2), t);
 			if (name.StartsWith("Out")) return 1f - In(name.Substring(3), 1f - t);
 			return t;
@@ -103,27 +102,11 @@ namespace DG.Tweening
 		{
 			switch (family)
 			{
-				case "Sine": return 1f - (float)Math.Cos(t * Math.PI / 2);
 				case "Quad": return t * t;
-				case "Cubic": return t * t * t;
-				case "Quart": return t * t * t * t;
-				case "Quint": return t * t * t * t * t;
-				case "Expo": return t <= 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1));
-				case "Circ": return 1f - (float)Math.Sqrt(1 - t * t);
 				case "Back": return t * t * (2.70158f * t - 1.70158f);
 				case "Elastic": return t <= 0f || t >= 1f ? t : -(float)(Math.Pow(2, 10 * (t - 1)) * Math.Sin((t - 1.075) * 2 * Math.PI / 0.3));
-				case "Bounce": return 1f - OutBounce(1f - t);
 			}
 			return t;
-		}
-
-		static float OutBounce(float t)
-		{
-			if (t < 1f / 2.75f) return 7.5625f * t * t;
-			if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
-			if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; return 7.5625f * t * t + 0.9375f; }
-			t -= 2.625f / 2.75f;
-			return 7.5625f * t * t + 0.984375f;
 		}
 	}
 
@@ -134,8 +117,6 @@ namespace DG.Tweening
 		public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
 		public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
 		public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
-		public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops == 0 ? 1 : Math.Max(-1, loops); return t; }
-		public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loopType = loopType; return t.SetLoops(loops); }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 	}
 

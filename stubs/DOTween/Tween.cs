@@ -1,4 +1,4 @@
-// Stand-in for DOTween's tweens (Tween, Tweener, TweenerCore, Ease, LoopType, callbacks, getters/setters, plug-in options).
+// Stand-in for DOTween's tweens (Tween, Tweener, TweenerCore, Ease, callbacks, getters/setters, plug-in options).
 using System;
 using UnityEngine;
 
@@ -6,9 +6,7 @@ namespace DG.Tweening
 {
 	public delegate void TweenCallback();
 
-	public enum Ease { Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce }
-
-	public enum LoopType { Restart, Yoyo }
+	public enum Ease { InQuad, OutQuad, InBack, OutBack, OutElastic }
 
 	public abstract class Tween
 	{
@@ -17,8 +15,6 @@ namespace DG.Tweening
 		internal float delay, duration, elapsed;
 		internal Ease ease = Ease.OutQuad;
 		internal AnimationCurve curve;
-		internal int loops = 1;
-		internal LoopType loopType;
 		internal TweenCallback onComplete;
 		internal bool active = true;
 		bool started;
@@ -41,12 +37,12 @@ namespace DG.Tweening
 		{
 			if (!active) return;
 			if (!started) { started = true; Startup(); }
-			Apply(loopType == LoopType.Yoyo && loops > 0 && loops % 2 == 0 ? 0f : 1f);
+			Apply(1f);
 			active = false;
 			if (onComplete != null) onComplete();
 		}
 
-		// One frame: the delay first, then the value over the duration (per loop) with the ease.
+		// One frame: the delay first, then the value over the duration with the ease.
 		internal void Advance(float deltaTime)
 		{
 			if (target is UnityEngine.Object destroyed && destroyed == null) { active = false; return; }
@@ -54,10 +50,8 @@ namespace DG.Tweening
 			if (elapsed < delay) return;
 			if (!started) { started = true; Startup(); }
 			float time = elapsed - delay;
-			if (duration <= 0f || (loops >= 0 && time >= duration * loops)) { Complete(); return; }
-			int loop = (int)(time / duration);
-			float p = time / duration - loop;
-			if (loopType == LoopType.Yoyo && loop % 2 == 1) p = 1f - p;
+			if (duration <= 0f || time >= duration) { Complete(); return; }
+			float p = time / duration;
 			Apply(curve != null ? curve.Evaluate(p) : DOTween.Evaluate(ease, p));
 		}
 	}

@@ -43,13 +43,6 @@ public static class ES2
 		Write(data);
 	}
 
-	public static void Delete(string identifier)
-	{
-		Dictionary<string, string[]> data = Read();
-		if (data.Remove(identifier))
-			Write(data);
-	}
-
 	static Dictionary<string, string[]> Read()
 	{
 		Dictionary<string, string[]> data = new Dictionary<string, string[]>();

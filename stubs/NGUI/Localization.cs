@@ -21,11 +21,6 @@ public static class Localization
 		return key != null && Texts().TryGetValue(key, out text) ? text : key;
 	}
 
-	public static bool Exists(string key)
-	{
-		return key != null && Texts().ContainsKey(key);
-	}
-
 	static Dictionary<string, string> Texts()
 	{
 		if (mTexts != null) return mTexts;

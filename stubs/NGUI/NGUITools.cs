@@ -25,29 +25,4 @@ public static class NGUITools
 	public static void MarkParentAsChanged(GameObject go)
 	{
 	}
-
-	public static void SetActive(GameObject go, bool state)
-	{
-		if (go != null) go.SetActive(state);
-	}
-
-	public static GameObject AddChild(GameObject parent)
-	{
-		return Place(parent, new GameObject("GameObject"));
-	}
-
-	// An instance of the prefab under the parent.
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
-	{
-		return Place(parent, Object.Instantiate(prefab));
-	}
-
-	// Under the parent, at its local origin with scale 1.
-	static GameObject Place(GameObject parent, GameObject go)
-	{
-		if (parent != null) go.transform.SetParent(parent.transform, false);
-		go.transform.localPosition = Vector3.zero;
-		go.transform.localScale = Vector3.one;
-		return go;
-	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's event delegates, buttons, inputs and toggles (EventDelegate, UIButtonColor, UIButton, UIInput, UIToggle).
+// Stand-in for NGUI's event delegates, buttons and inputs (EventDelegate, UIButtonColor, UIButton, UIInput).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -7,19 +7,14 @@ using UnityEngine;
 [Serializable]
 public class EventDelegate
 {
-	public delegate void Callback();
-
 	public MonoBehaviour target;
 	public string methodName;
-	Callback mCall;
 
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
-	public EventDelegate(Callback call) { mCall = call; }
 
 	// Calls the named method (public or private, no arguments) on the target.
 	public bool Execute()
 	{
-		if (mCall != null) { mCall(); return true; }
 		if (target == null || string.IsNullOrEmpty(methodName)) return false;
 		for (Type type = target.GetType(); type != null; type = type.BaseType)
 		{
@@ -37,10 +32,6 @@ public class EventDelegate
 		if (list == null) return;
 		foreach (EventDelegate del in list.ToArray()) del.Execute();
 	}
-
-	public static EventDelegate Add(List<EventDelegate> list, EventDelegate del) { list.Add(del); return del; }
-	public static EventDelegate Add(List<EventDelegate> list, Callback call) { return Add(list, new EventDelegate(call)); }
-	public static EventDelegate Add(List<EventDelegate> list, MonoBehaviour target, string methodName) { return Add(list, new EventDelegate(target, methodName)); }
 }
 
 public class UIButtonColor : MonoBehaviour
@@ -120,28 +111,4 @@ public class UIInput : MonoBehaviour
 		try { EventDelegate.Execute(onSubmit); }
 		finally { current = previous; }
 	}
-}
-
-public class UIToggle : MonoBehaviour
-{
-	public static UIToggle current;
-
-	public List<EventDelegate> onChange = new List<EventDelegate>();
-	bool mValue;
-
-	public bool value
-	{
-		get { return mValue; }
-		set
-		{
-			if (mValue == value) return;
-			mValue = value;
-			UIToggle previous = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = previous; }
-		}
-	}
-
-	void OnClick() { if (enabled) value = !value; }
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's tweens (UITweener, TweenPosition, TweenScale, TweenAlpha), run on game time.
+// Stand-in for NGUI's tweens (UITweener, TweenPosition), run on game time.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -45,43 +45,6 @@ public class TweenPosition : UITweener
 		TweenPosition comp = Begin<TweenPosition>(go, duration);
 		comp.from = go.transform.localPosition;
 		comp.to = pos;
-		return Finish(comp);
-	}
-}
-
-public class TweenScale : UITweener
-{
-	public Vector3 from = Vector3.one;
-	public Vector3 to = Vector3.one;
-
-	protected override void OnUpdate(float factor) { transform.localScale = factor >= 1f ? to : from + (to - from) * factor; }
-
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale comp = Begin<TweenScale>(go, duration);
-		comp.from = go.transform.localScale;
-		comp.to = scale;
-		return Finish(comp);
-	}
-}
-
-public class TweenAlpha : UITweener
-{
-	public float from = 1f;
-	public float to = 1f;
-
-	protected override void OnUpdate(float factor)
-	{
-		UIRect rect = GetComponent<UIRect>();
-		if (rect != null) rect.alpha = from + (to - from) * factor;
-	}
-
-	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
-	{
-		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
-		UIRect rect = go.GetComponent<UIRect>();
-		comp.from = rect != null ? rect.alpha : 1f;
-		comp.to = alpha;
 		return Finish(comp);
 	}
 }

@@ -3,23 +3,18 @@ using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
-	public abstract float alpha { get; set; }
 	public Transform cachedTransform { get { return transform; } }
 }
 
 public class UIWidget : UIRect
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { Top, Left, Right, Bottom }
 
 	protected Color mColor = Color.white;
-	public int width = 100;
-	public int height = 100;
-	public int depth;
-	public Pivot pivot = Pivot.Center;
 
 	public Color color { get { return mColor; } set { mColor = value; } }
 
-	public override float alpha
+	public float alpha
 	{
 		get { return mColor.a; }
 		set { mColor = new Color(mColor.r, mColor.g, mColor.b, value); }
@@ -41,10 +36,6 @@ public class UILabel : UIWidget
 
 public class UIPanel : UIRect
 {
-	float mAlpha = 1f;
-	public int depth;
-
-	public override float alpha { get { return mAlpha; } set { mAlpha = value; } }
 }
 
 public class UIAtlas : MonoBehaviour

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public delegate void SongCallBack();
 
-public enum SoundDuckingSetting { DoNotDuck, OnlyDuckMusic, OnlyDuckSFX, DuckAll }
+public enum SoundDuckingSetting { DoNotDuck }
 
 public static class SoundManager
 {

@@ -8,9 +8,9 @@ namespace Unibill
 	public enum UnibillError { STORE_NOT_AVAILABLE }
 }
 
-public enum UnibillState { SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR }
+public enum UnibillState { SUCCESS, CRITICAL_ERROR }
 
-public enum PurchaseType { Consumable, NonConsumable, Subscription }
+public enum PurchaseType { Consumable }
 
 public enum PurchaseFailureReason { UserCancelled, PaymentDeclined, Unknown }
 

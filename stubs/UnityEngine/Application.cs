@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Application, Screen, Input, Time, Resources, Debug, their enums and the script attributes (plain, for building and running without Unity).
+// Stand-in for the Unity engine's Application, Screen, Input, Time, Resources, Debug and their enums (plain, for building and running without Unity).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,12 +15,7 @@ namespace UnityEngine
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-	public enum KeyCode
-	{
-		None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
-	}
+	public enum KeyCode { Escape }
 
 	public static class Application
 	{
@@ -45,7 +40,7 @@ namespace UnityEngine
 		/// Writes a blank PNG; a relative path is under persistentDataPath, as on phones.
 		public static void CaptureScreenshot(string path)
 		{
-			File.WriteAllBytes(Path.Combine(persistentDataPath, path), Texture2D.BlankPng(1, 1));
+			File.WriteAllBytes(Path.Combine(persistentDataPath, path), Png.Blank(1, 1));
 		}
 	}
 
@@ -76,26 +71,15 @@ namespace UnityEngine
 
 		internal static void Clear() { EndFrame(); pendingKeys.Clear(); pendingButtons.Clear(); mousePosition = Vector3.zero; }
 
-		static string Name(KeyCode k)
-		{
-			string s = k.ToString();
-			if (s.EndsWith("Arrow")) s = s.Substring(0, s.Length - 5);
-			if (s.StartsWith("Alpha")) s = s.Substring(5);
-			return s.ToLowerInvariant();
-		}
-
 		// A press is down and up within its frame.
 		public static bool GetKeyDown(string name) { return keys.Contains(name.ToLowerInvariant()); }
-		public static bool GetKeyUp(string name) { return GetKeyDown(name); }
-		public static bool GetKeyDown(KeyCode key) { return keys.Contains(Name(key)); }
-		public static bool GetKeyUp(KeyCode key) { return GetKeyDown(key); }
+		public static bool GetKeyUp(KeyCode key) { return GetKeyDown(key.ToString()); }
 		public static bool GetMouseButtonDown(int button) { return buttons.Contains(button); }
 	}
 
 	/// Game time: Engine.Step advances 1/60 s (times timeScale).
 	public static class Time
 	{
-		public static float time { get { return (float)Engine.time; } }
 		public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
 		public static float timeScale { get; set; } = 1f;
 	}
@@ -105,7 +89,6 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; private set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	/// Loads "<program folder>/Resources/<name>.txt" as a TextAsset.
@@ -122,29 +105,9 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) { Engine.Log(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Engine.Log("Warning: " + Text(message)); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Engine.Log("Error: " + Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
-	}
-
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
-
-	/// AddComponent adds the required components first, as Unity.
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public Type m_Type0, m_Type1, m_Type2;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 }

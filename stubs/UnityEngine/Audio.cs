@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's audio, texture, collider and particle classes (plain, for building and running without Unity).
+// Stand-in for the Unity engine's audio and collider classes, and its blank screenshots (plain, for building and running without Unity).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -12,27 +12,18 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; time = 0f; }
 
 		void Update() { if (isPlaying) time += Time.deltaTime; }
 	}
 
-	public class Texture : Object
+	/// Screenshots are blank (white) pictures.
+	internal static class Png
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-	}
-
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-
-		internal static byte[] BlankPng(int w, int h)
+		internal static byte[] Blank(int w, int h)
 		{
 			var raw = new MemoryStream();
 			using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
@@ -76,15 +67,5 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 	}
 
-	public class BoxCollider : Collider
-	{
-		public Vector3 center, size = Vector3.one;
-	}
-
-	public class ParticleSystem : Component
-	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-	}
+	public class BoxCollider : Collider { }
 }

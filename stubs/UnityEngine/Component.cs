@@ -14,22 +14,8 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObject.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObject.BroadcastMessage(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component
@@ -50,13 +36,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 
-		public void CancelInvoke() { Engine.CancelInvokes(this, null); }
-
 		public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 
@@ -74,12 +54,6 @@ namespace UnityEngine
 			var routine = (IEnumerator)Engine.Call(this, m, m.GetParameters().Length == 0 ? null : new[] { value });
 			return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
 		}
-
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -91,31 +65,8 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 		public Vector3 localEulerAngles;
 
-		public Quaternion localRotation
-		{
-			get { return Quaternion.Euler(localEulerAngles); }
-			set { localEulerAngles = value.eulerAngles; }
-		}
-
-		/// Parents' positions plus the local one (rotation and scale are ignored).
-		public Vector3 position
-		{
-			get { return parentField == null ? localPosition : parentField.position + localPosition; }
-			set { localPosition = parentField == null ? value : value - parentField.position; }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return parentField == null ? localEulerAngles : parentField.eulerAngles + localEulerAngles; }
-			set { localEulerAngles = parentField == null ? value : value - parentField.eulerAngles; }
-		}
-
-		public Quaternion rotation { get { return Quaternion.Euler(eulerAngles); } set { eulerAngles = value.eulerAngles; } }
-
 		/// Keeps the local values.
 		public Transform parent { get { return parentField; } set { SetParent(value); } }
-
-		public Transform root { get { Transform t = this; while (t.parentField != null) t = t.parentField; return t; } }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 

@@ -298,11 +298,6 @@ namespace UnityEngine
 				if (i.owner == (object)owner && (name == null || i.name == name)) i.cancelled = true;
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return invokes.Any(i => !i.cancelled && i.owner == (object)owner && (name == null || i.name == name));
-		}
-
 		static void RunInvokes()
 		{
 			foreach (Invocation i in invokes.Where(i => !i.cancelled && time >= i.due - 1e-6).OrderBy(i => i.due).ToList())

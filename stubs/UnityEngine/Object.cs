@@ -56,27 +56,10 @@ namespace UnityEngine
 			if (Engine.inStep) Engine.DestroyLater(obj); else Engine.DestroyNow(obj);
 		}
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent); }
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return Instantiate(original, position, rotation, null);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			T clone = (T)Clone(original, parent);
-			Transform t = clone is GameObject g ? g.transform : (clone as Component)?.transform;
-			if (t != null) { t.position = position; t.localRotation = rotation; }
-			return clone;
-		}
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original); }
 
 		// Clones a whole hierarchy: components' fields copied (serialized-like), references into the clone remapped.
-		static Object Clone(Object original, Transform parent)
+		static Object Clone(Object original)
 		{
 			if (!(original is GameObject) && !(original is Component)) return (Object)original.MemberwiseClone();
 			GameObject src = original as GameObject ?? ((Component)original).gameObject;
@@ -85,7 +68,6 @@ namespace UnityEngine
 			root.name = src.name + "(Clone)";
 			foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
 				if (pair.Key is Component c) CopyFields(c, (Component)pair.Value, map);
-			if (parent != null) root.transform.Attach(parent);
 			Engine.ActivationChanged(root);
 			return (Object)map[original];
 		}

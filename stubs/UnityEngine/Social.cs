@@ -7,8 +7,6 @@ namespace UnityEngine.SocialPlatforms
 	{
 		void Authenticate(Action<bool> callback);
 		bool authenticated { get; }
-		string userName { get; }
-		string id { get; }
 	}
 }
 
@@ -21,8 +19,6 @@ namespace UnityEngine
 		sealed class LocalUser : ILocalUser
 		{
 			public bool authenticated { get; private set; }
-			public string userName { get { return authenticated ? "Player" : ""; } }
-			public string id { get { return authenticated ? "1" : "0"; } }
 
 			public void Authenticate(Action<bool> callback)
 			{
