@@ -21,7 +21,6 @@ namespace UnityEngine
 	{
 		internal IEnumerator routine;
 		internal MonoBehaviour owner;
-		internal string methodName;
 		internal bool done, endOfFrame;
 		internal int readyFrame;
 		internal double readyTime;
@@ -93,7 +92,7 @@ namespace UnityEngine
 					{
 						c.started = true;
 						if (c.messages.Start != null && Call(c, c.messages.Start, null) is IEnumerator e && c is MonoBehaviour mb)
-							StartCoroutine(mb, e, null);
+							StartCoroutine(mb, e);
 					}
 				foreach (Component c in snapshot)
 					if (c.live && c.started && !c.doomed && c.messages.Update != null) Call(c, c.messages.Update, null);
@@ -144,7 +143,7 @@ namespace UnityEngine
 		{
 			if (c.destroyed) return;
 			bool active = c.gameObject.activeInHierarchy;
-			if (!active && c is MonoBehaviour mb && coroutines.Count > 0) StopCoroutines(mb, null);
+			if (!active && c is MonoBehaviour mb && coroutines.Count > 0) StopCoroutines(mb);
 			if (!begun) return;
 			if (active && !c.awoken)
 			{
@@ -204,7 +203,7 @@ namespace UnityEngine
 			if (c.awoken && c.messages.OnDestroy != null) Call(c, c.messages.OnDestroy, null);
 			c.destroyed = true;
 			ticking.Remove(c);
-			if (c is MonoBehaviour mb) { StopCoroutines(mb, null); CancelInvokes(mb, null); }
+			if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelInvokes(mb, null); }
 		}
 
 		// ---- reflection ----
@@ -234,7 +233,7 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.gameObject.activeInHierarchy)
@@ -242,7 +241,7 @@ namespace UnityEngine
 				Log("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { routine = routine, owner = owner, methodName = methodName };
+			var co = new Coroutine { routine = routine, owner = owner };
 			coroutines.Add(co);
 			Advance(co);
 			return co;
@@ -259,7 +258,7 @@ namespace UnityEngine
 			co.readyFrame = frame + 1; co.readyTime = 0; co.endOfFrame = false; co.waitFor = null;
 			if (y is WaitForSeconds w) co.readyTime = time + w.seconds;
 			else if (y is WaitForEndOfFrame) { co.endOfFrame = true; if (inStep) co.readyFrame = frame; }
-			else if (y is IEnumerator inner) Wait(co, StartCoroutine(co.owner, inner, null));
+			else if (y is IEnumerator inner) Wait(co, StartCoroutine(co.owner, inner));
 			else if (y is Coroutine other) Wait(co, other);
 		}
 
@@ -277,10 +276,10 @@ namespace UnityEngine
 			if (w != null && !w.done && w.waitFor == co) Advance(w);
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> match)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in coroutines)
-				if (co.owner == (object)owner && (match == null || match(co))) co.done = true;
+				if (co.owner == (object)owner) co.done = true;
 		}
 
 		// ---- Invoke ----
