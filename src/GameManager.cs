@@ -185,16 +185,20 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The portal jump only happens when no player stands on the paired portal; otherwise
-    /// portalMove stays empty and the player just lands on the entry portal.
+    /// The portal jump only happens when the portal has a pair and no player stands on it;
+    /// otherwise portalMove stays empty and the player just lands on the entry portal. The tile
+    /// the player ends on is marked occupied.
     /// </summary>
     private void MoveToPortal(Player player, int indexVertical, int indexHorizontal, string dir)
     {
         Portal dest = currentStage.portals[indexVertical, indexHorizontal].otherPortal;
-        if (!currentStage.stageFloorsInfo[dest.indexVertical, dest.indexHorizontal].havePlayer)
+        if (dest != null && !currentStage.stageFloorsInfo[dest.indexVertical, dest.indexHorizontal].havePlayer)
         {
             portalMove = new PortalMove(currentStage.portals[indexVertical, indexHorizontal].otherPortal, dir);
+            indexVertical = dest.indexVertical;
+            indexHorizontal = dest.indexHorizontal;
         }
+        currentStage.stageFloorsInfo[indexVertical, indexHorizontal].SetPlayerInFloor(player);
     }
 
     /// <summary>
@@ -395,8 +399,8 @@ public class GameManager : MonoBehaviour
 
                         currentStage.stageFloorsInfo[player.indexVertical, player.indexHorizontal].havePlayer = false;
 
-                        // A portal tile is never marked occupied, because the player leaves it at
-                        // once through the paired portal.
+                        // A portal tile is marked by MoveToPortal, on the exit when the player
+                        // goes through.
                         if (currentIndex != VSDefine.PORTAL)
                         {
                             currentStage.stageFloorsInfo[player.indexVertical, targetIndex].SetPlayerInFloor(player);
@@ -683,13 +687,17 @@ public class GameManager : MonoBehaviour
 
         if(moved)
         {
-            // The slide sound and the facing direction are set once per input, not on every tile.
+            // The slide sound is played once per input, and each player's facing direction is set
+            // on its first step of the input, not on every tile.
+            if(player.qtyMoves == 0)
+            {
+                player.movingDirection = dir;
+            }
             if(firstMove)
             {
                 float randomPitch = Random.Range(0.9f, 1.1f);
                 SoundManager.PlaySFX("slide", false, 0f, float.MaxValue, randomPitch, default(Vector3), null, SoundDuckingSetting.DoNotDuck, 0f, 1f);
 
-                player.movingDirection = dir;
                 firstMove = false;
             }
 

@@ -101,9 +101,9 @@ public partial class PopupDalrimex : MonoBehaviour, IScreen
 		this.buttonsRate.SetActive(true);
 
 		this.screenToSendMessage = screenToSendMessage;
-		// methodNo is not reset here, so a Back from this popup goes through ButtonOk with
-		// whatever methodOk was left from an earlier popup.
 		this.methodYes = methodYes;
+		// Its second button and Back go through ButtonOk, which calls nothing here.
+		this.methodOk = string.Empty;
 
 		this.labelMessage.text = Localization.Get(messageKey);
 		this.ShowPopup();

@@ -194,7 +194,11 @@ public class ScreenManager : MonoBehaviour
                 return;
             }
 
-            currentScreen.Back();
+            // Nothing is shown before the main menu opens.
+            if (currentScreen != null)
+            {
+                currentScreen.Back();
+            }
         }
     }
 
@@ -206,13 +210,14 @@ public class ScreenManager : MonoBehaviour
 
         currentScreen.Show();
 
-        // Hides only the oldest open screen, so screens shown with ShowUpon stay in the list
-        // beneath.
-        if (openScreens.Count > 0)
+        // Hides every open screen, those shown with ShowUpon included; Hide points currentScreen
+        // at what is left, so the new screen is made current again.
+        while (openScreens.Count > 0)
         {
             Hide(openScreens[0]);
         }
 
+        currentScreen = screen;
         openScreens.Add(currentScreen);
     }
 

@@ -142,7 +142,6 @@ public class ScreenWorkshop : MonoBehaviour, IScreen
 		if (panel == panelEditor)
 		{
 			// The board is drawn again: other screens recycle the same tile pools.
-			WorkshopManager.Instance.buttonFloorWorkshop.RecycleAll();
 			WorkshopManager.Instance.LoadWorkshopStage();
 			UpdateSizeLabel();
 		}
@@ -223,20 +222,18 @@ public class ScreenWorkshop : MonoBehaviour, IScreen
 	public void ButtonHeightPlus() { Resize(BoardWidth, BoardHeight + 1); }
 	public void ButtonHeightMinus() { Resize(BoardWidth, BoardHeight - 1); }
 
-	// Keeps what fits; LoadWorkshopStage spawns new cells, so the old ones are recycled first.
+	// Keeps what fits.
 	void Resize(int width, int height)
 	{
 		if (width < 1 || height < 1 || width > WorkshopManager.maxSize || height > WorkshopManager.maxSize)
 			return;
 
-		WorkshopManager.Instance.buttonFloorWorkshop.RecycleAll();
 		WorkshopManager.Instance.ResizeStage(width, height);
 		UpdateSizeLabel();
 	}
 
 	public void ButtonClear()
 	{
-		WorkshopManager.Instance.buttonFloorWorkshop.RecycleAll();
 		WorkshopManager.Instance.ClearBoard();
 	}
 

@@ -69,6 +69,7 @@ public class ScreenshotContent : MonoBehaviour
 		PrefabManager.Instance.dirLeft.RecycleAll();
 		PrefabManager.Instance.dirUp.RecycleAll();
 		PrefabManager.Instance.dirRight.RecycleAll();
+		PrefabManager.Instance.axisBarrier.RecycleAll();
 
 		Vector2 pos = Vector2.zero;
 		int startPositionX = 0;

@@ -325,8 +325,9 @@ public class StageManager : MonoBehaviour
 			currentPosition.y -= spriteSizeWithSpace;
 		}
 
-		// Only the first two portals are linked, each pointing at the other.
-		if(portals.Count > 0)
+		// Only the first two portals are linked, each pointing at the other; a lone portal has no
+		// pair.
+		if(portals.Count > 1)
 		{
 			portals[0].otherPortal = portals[1];
 			portals[1].otherPortal = portals[0];

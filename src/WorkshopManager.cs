@@ -55,6 +55,7 @@ public class WorkshopManager : MonoBehaviour {
 	public void LoadWorkshopStage() {
 		qtyPlayers = 0;
 		qtyPortals = 0;
+		buttonFloorWorkshop.RecycleAll();
 		PrefabManager.Instance.player.RecycleAll();
 		PrefabManager.Instance.playerInverted.RecycleAll();
 		PrefabManager.Instance.floor.RecycleAll();

@@ -88,6 +88,14 @@ public class CampaignTests
 			Assert.Contains("[ScreenStageSelect]", game.Look());
 			game.Do("key escape");
 			Assert.Contains("[ScreenChapterSelect]", game.Look());
+
+			// The in-game Back beneath level complete leaves both for the stage list.
+			game.Do("tap ButtonChapter", "tap ButtonStage");
+			game.Play("rdl");
+			game.Do("tap ButtonBack");
+			Assert.DoesNotContain("[ScreenLevelComplete]", game.Look());
+			game.Do("key escape");
+			Assert.Contains("[ScreenChapterSelect]", game.Look());
 		}
 	}
 
@@ -229,6 +237,26 @@ public class CampaignTests
 			Assert.Equal("1,1", At(1));
 			Assert.Equal("0,0", At(0));
 			AssertTurnEnded();
+		}
+	}
+
+	[Fact]
+	public void APlayerHoldsThePortalItEndsOnAndALonePortalIsPassedOver()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Server.AddStage("4x2/PN P B E,PN E P B", "");
+			game.Server.AddStage("3x2/PN P E,E E E", "");
+			// Player 1 comes out at row 1 and stops on that portal: player 2 stops before it.
+			game.Do("tap ButtonWorkshop", "input InputSearch 000RS");
+			game.Play("r");
+			Assert.Equal("1,2", At(0));
+			Assert.Equal("1,1", At(1));
+
+			game.Do("tap ButtonBack", "input InputSearch 000RT");
+			Assert.Contains("[ScreenIngame]", game.Look());
+			game.Play("r");
+			Assert.Equal("0,2", At(0));
 		}
 	}
 

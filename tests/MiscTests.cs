@@ -88,17 +88,19 @@ public class MiscTests
 			Assert.Contains("[ScreenIngame]", game.Look());
 			Assert.False(ScreenManager.Instance.screenshotContent.gameObject.activeSelf);
 
-			// A 2x2 level with a player and an inverted one, saved from the workshop.
+			// A 2x2 level with a player, an inverted one and a barrier, saved from the workshop, shared twice.
 			game.Do("tap ButtonMenu", "tap ButtonBack", "tap ButtonBack", "tap ButtonWorkshop", "tap ButtonWidthMinus", "tap ButtonWidthMinus",
 				"tap ButtonHeightMinus", "tap ButtonHeightMinus", "tap ButtonSelectFloor 2", "tap ButtonFloorWorkshop(Clone) 1",
-				"tap ButtonSelectFloor 3", "tap ButtonFloorWorkshop(Clone) 4", "tap ButtonTest", "swipe right", "wait 2",
-				"tap ButtonYes", "tap ButtonOk", "tap ButtonMyLevels", "tap ButtonShareMyLevel");
+				"tap ButtonSelectFloor 3", "tap ButtonFloorWorkshop(Clone) 4", "tap ButtonSelectFloor 10", "tap ButtonFloorWorkshop(Clone) 2",
+				"tap ButtonTest", "swipe right", "wait 2", "tap ButtonYes", "tap ButtonOk", "tap ButtonMyLevels", "tap ButtonShareMyLevel",
+				"tap ButtonShareMyLevel");
 			string code = SaveManager.Instance.myStages[0].shareCode;
 			Assert.Contains("Share: Can you solve level " + code + "? [", game.Log.ToString());
 			ScreenshotContent shot = ScreenManager.Instance.screenshotContent;
 			Assert.Single(shot.questionMarkPlayers);
 			Assert.False(shot.questionMarkPlayers[0].activeSelf);
 			Assert.Equal(2, shot.stageParentPosition.GetComponentsInChildren<Player>(true).Length);
+			Assert.Single(shot.stageParentPosition.GetComponentsInChildren<ThemeSelector>(true), t => t.name.StartsWith("AxisBarrier"));
 			Assert.False(shot.gameObject.activeSelf);
 			Assert.Contains("labelStageShareCode: " + code, game.Look());
 		}

@@ -38,8 +38,11 @@ public class SkinShopTests
 			Assert.Contains("labelDescription: ???", look);
 			Assert.Contains("labelPrice: 150", look);
 			Assert.Contains("ButtonBuy", look);
+			// Back on the chosen skin, the lock goes.
+			game.Do("tap 0");
+			Assert.DoesNotContain("labelLock", game.Look());
 
-			game.Do("tap ButtonShop");
+			game.Do("tap 1", "tap ButtonShop");
 			WatchVideos(game, 2);
 			game.Do("tap ButtonBack", "tap ButtonBuy");
 			Assert.Contains("Do you want to buy this skin?", game.Look());
@@ -104,6 +107,18 @@ public class SkinShopTests
 			look = game.Look();
 			Assert.DoesNotContain("[ScreenCustomize]", look);
 			Assert.Contains("[ScreenLevelComplete]", look);
+		}
+	}
+
+	[Fact]
+	public void BackOnTheRatePopupClosesItAndCallsNothing()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Do("tap ButtonCustomize", "tap 31", "tap ButtonRate", "wait 3", "key escape");
+			Assert.DoesNotContain("[PopupDalrimex]", game.Look());
+			Assert.DoesNotContain("has no receiver", game.Log.ToString());
+			Assert.False(ES2.Exists("Rated2"));
 		}
 	}
 

@@ -173,6 +173,7 @@ public class WorkshopTests
 
 			game.Do("tap ButtonClear");
 			Assert.Equal("E,E", Board());
+			Assert.Equal(2, WorkshopManager.Instance.stageParentPosition.childCount);
 			Assert.Equal(0, WorkshopManager.Instance.qtyPlayers);
 		}
 	}
