@@ -135,10 +135,7 @@ public class GameManager : MonoBehaviour
     {
         if(dir != string.Empty)
         {
-            bool canMove = false;
-            canMove = HavePlayersTryingMove(currentStage.players);
-
-            if(!canMove)
+            if(!HavePlayersTryingMove(currentStage.players))
             {
                 if(dir == "right")
                 {
@@ -348,8 +345,6 @@ public class GameManager : MonoBehaviour
 
         int targetIndex;
         float distance;
-        // Never read.
-        int dufaultQtyOfFloorForMove = 2;
         string currentIndex = string.Empty;
 
         // The tile under the player is enabled first so its stepped look shows during the move;

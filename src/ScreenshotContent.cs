@@ -100,8 +100,6 @@ public class ScreenshotContent : MonoBehaviour
 		}
 
 		parentSize = 0.0f;
-		// This value is never read; the wide branch below scales by the same ratio again.
-		float dev = 1.77777f / ScreenManager.Instance.screenAspect;
 
 		// Wide or square grids are fitted by column count and corrected for screen aspect against
 		// 16:9 (1.77777), then shrunk to 90%. Tall grids are fitted by row count only.
