@@ -148,7 +148,7 @@ public class SaveManager : MonoBehaviour
         }
     }
 
-    int qtyTRy = 0;
+    int qtyTry = 0;
 
     public int PurchasedSkins
     {
@@ -275,7 +275,7 @@ public class SaveManager : MonoBehaviour
             int currentDay = now.Day;
             int currentMonth = now.Month;
 
-            bool activeHalloween = false; ;
+            bool activeHalloween = false;
 
             // The seasonal window runs from October 20 through November 5 inclusive, and is
             // checked only once, on the first launch that has no saved "HalloweenActive" key.
@@ -618,19 +618,19 @@ public class SaveManager : MonoBehaviour
         rated = true;
         ES2.Save(true, "Rated2");
         
-        string descongela = urlIOs;
+        string url = urlIOs;
         // The iOS address is overwritten by both branches, so only the Amazon or Android address
         // is ever opened.
         if (isAmazonBuild)
         {
-            descongela = urlAmazon;
+            url = urlAmazon;
         }
         else
         {
-            descongela = urlAndroid;
+            url = urlAndroid;
         }
 
-        Application.OpenURL(descongela);
+        Application.OpenURL(url);
     }
 
     public void UnlockRateSkin()
@@ -710,7 +710,7 @@ public class SaveManager : MonoBehaviour
         print("REPORT Chap: " + qtyChapterStagesCompleted);
         if (!isAmazonBuild)
         {
-            Social.ReportScore((long)qtyChapterStagesCompleted, "CgkIyu7gkJEYEAIQAg", (bool success) =>
+            Social.ReportScore(qtyChapterStagesCompleted, "CgkIyu7gkJEYEAIQAg", (bool success) =>
             {
 
             });
@@ -728,7 +728,7 @@ public class SaveManager : MonoBehaviour
         print("REPORT Work: " + QtyWorkshopStagesCompleted);
         if (!isAmazonBuild)
         {
-            Social.ReportScore((long)qtyWorkshopStagesCompleted, "CgkIyu7gkJEYEAIQCA", (bool success) =>
+            Social.ReportScore(qtyWorkshopStagesCompleted, "CgkIyu7gkJEYEAIQCA", (bool success) =>
             {
 
             });
@@ -784,16 +784,16 @@ public class SaveManager : MonoBehaviour
             {
                 AchievementShopaholic();
                 UpdateAchievementLevels();
-                Social.ReportScore((long)qtyChapterStagesCompleted, "CgkIyu7gkJEYEAIQAg", (bool success) => { });
-                Social.ReportScore((long)qtyWorkshopStagesCompleted, "CgkIyu7gkJEYEAIQCA", (bool success) => { });
+                Social.ReportScore(qtyChapterStagesCompleted, "CgkIyu7gkJEYEAIQAg", (bool success) => { });
+                Social.ReportScore(qtyWorkshopStagesCompleted, "CgkIyu7gkJEYEAIQCA", (bool success) => { });
 
-                for (int o = 0; o < qtyStageInChapters.Length; o++)
+                for (int i = 0; i < qtyStageInChapters.Length; i++)
                 {
-                    if (chaptersQtyStagesCompleted[o] > 0)
+                    if (chaptersQtyStagesCompleted[i] > 0)
                     {
                         // Chapter progress as a percentage, e.g. 5 of 20 stages completed gives
                         // 25.
-                        Instance.UpdateAchievementChapters(o + 1, (float)chaptersQtyStagesCompleted[o] / qtyStageInChapters[o] * 100);
+                        Instance.UpdateAchievementChapters(i + 1, (float)chaptersQtyStagesCompleted[i] / qtyStageInChapters[i] * 100);
                     }
                 }
             }
