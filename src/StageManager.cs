@@ -388,7 +388,7 @@ public class StageManager : MonoBehaviour
 			player.SetParticleSize(stageParent.localScale.x);
 		}
 
-		Transform tt = Instance.currentPlayerSkin.cachedTransform;
+		Transform skin = Instance.currentPlayerSkin.cachedTransform;
 		// A pooled player may still carry an old skin. The skin is swapped only if it differs from
 		// the chosen one, otherwise it is reused.
 		if(player.playerSkin != null)
@@ -396,21 +396,21 @@ public class StageManager : MonoBehaviour
 			if(player.playerSkin.id != Instance.currentPlayerSkin.id)
 			{
 				player.playerSkin.transform.Recycle();
-				tt = Instance.currentPlayerSkin.transform.Spawn(player.panel);
+				skin = Instance.currentPlayerSkin.transform.Spawn(player.panel);
 			}
 			else
 			{
-				tt = player.playerSkin.cachedTransform;
+				skin = player.playerSkin.cachedTransform;
 			}
 		}
 		else
 		{
-			tt = Instance.currentPlayerSkin.transform.Spawn(player.panel);
+			skin = Instance.currentPlayerSkin.transform.Spawn(player.panel);
 		}
 
-		tt.localScale = Vector3.one;
-		tt.gameObject.SetActive(true);
-		player.playerSkin = tt.GetComponent<PlayerSkin>();
+		skin.localScale = Vector3.one;
+		skin.gameObject.SetActive(true);
+		player.playerSkin = skin.GetComponent<PlayerSkin>();
 
 		// Ids start at 1 for each load and increase in row-major spawn order.
 		player.Initialize(type, indexVertical, indexHorizontal, indexPlayerId);
@@ -436,12 +436,12 @@ public class StageManager : MonoBehaviour
 	
 	void SetPortal(Vector2 pos, int indexVertical, int indexHorizontal)
 	{
-		Portal _portal = PrefabManager.Instance.portal.Spawn().GetComponent<Portal>();
-		currentStage.stageFloorsInfo[indexVertical, indexHorizontal].themeSelector = _portal.GetComponent<ThemeSelector>();
-		_portal.Initialize(indexVertical, indexHorizontal);
-		currentStage.portals[indexVertical, indexHorizontal] = _portal;
-		portals.Add(_portal);
-		AddChildToStageParent(_portal.cachedTransform, pos);
+		Portal portal = PrefabManager.Instance.portal.Spawn().GetComponent<Portal>();
+		currentStage.stageFloorsInfo[indexVertical, indexHorizontal].themeSelector = portal.GetComponent<ThemeSelector>();
+		portal.Initialize(indexVertical, indexHorizontal);
+		currentStage.portals[indexVertical, indexHorizontal] = portal;
+		portals.Add(portal);
+		AddChildToStageParent(portal.cachedTransform, pos);
 	}
 
 	void AddChildToStageParent(Transform t, Vector2 pos)
