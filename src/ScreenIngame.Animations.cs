@@ -165,7 +165,7 @@ public partial class ScreenIngame : MonoBehaviour, IScreen
             ScreenManager.Instance.Animating = true;
             DOTween.ToAlpha(() => spriteBackgroundMask2.color, x => spriteBackgroundMask2.color = x, 0f, 0.2f);
             solutionsTopMenu.DOLocalMoveY(400f, 0.3f);
-            popupBuySolution.DOScale(0f, 0.2f).SetEase(Ease.InBack).OnComplete(EndhideBuySolution);
+            popupBuySolution.DOScale(0f, 0.2f).SetEase(Ease.InBack).OnComplete(EndHideBuySolution);
 
             GameManager.Instance.Playing = true;
         }

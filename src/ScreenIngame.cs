@@ -346,7 +346,7 @@ public partial class ScreenIngame : MonoBehaviour, IScreen
         ScreenManager.Instance.Animating = false;
     }
 
-    void EndhideBuySolution()
+    void EndHideBuySolution()
     {
         ScreenManager.Instance.Animating = false;
         popupBuySolution.gameObject.SetActive(false);
