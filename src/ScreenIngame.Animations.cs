@@ -91,7 +91,7 @@ public partial class ScreenIngame : MonoBehaviour, IScreen
     // Top menu's solution button.
     public void ButtonSolution()
     {
-        if (!ScreenManager.Instance.Animating && ScreenManager.Instance.currentScreen == (IScreen)this &&
+        if (!ScreenManager.Instance.Animating && ScreenManager.Instance.currentScreen == this &&
             !popupAskSolutionObjects.gameObject.activeSelf && !popupBuySolution.gameObject.activeSelf &&
             !string.IsNullOrEmpty(StageManager.Instance.currentStageOriginal.solution))
         {
