@@ -150,8 +150,8 @@ public class UIScaleOnCenter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Private with no caller shown, so it is presumably reached by name, for example through
-	/// SendMessage or Invoke.
+	/// Reached by name: ScreenCustomize.Show invokes it 0.7 s after opening, so the centring done while
+	/// opening plays no sound.
 	/// </summary>
 	private void EnablePlaySound()
 	{
