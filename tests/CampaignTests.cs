@@ -1,5 +1,5 @@
-// J2 (chapter select), J3 (stage select), J4 (playing a stage by its rules) and J5 (level complete)
-// through the scene as the start program joins it.
+// Chapter select, stage select, playing a stage by its rules and level complete through the scene
+// as the start program joins it.
 using DG.Tweening;
 using UnityEngine;
 using Xunit;
@@ -167,7 +167,7 @@ public class CampaignTests
 		}
 	}
 
-	// J4's rules on the campaign's stages, loaded through the developer panel.
+	// The rules of play on the campaign's stages, loaded through the developer panel.
 	[Fact]
 	public void SlidesStopAtTheEdgeABlockASteppedTileAndAnotherPlayer()
 	{

@@ -1,4 +1,4 @@
-// J6 (hints and help in game) through the scene as the start program joins it.
+// Hints and help in game through the scene as the start program joins it.
 using UnityEngine;
 using Xunit;
 

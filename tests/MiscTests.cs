@@ -1,4 +1,5 @@
-// J15 (about), J16 (settings and theme), J17 (share), J18 (social sign-in), J19 (test mode).
+// About, settings and theme, share, social sign-in and test mode through the scene as the start
+// program joins it.
 using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;

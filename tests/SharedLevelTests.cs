@@ -1,5 +1,5 @@
-// J9 (top 10), J10 (random levels), J11 (search by share code) and J12 (votes) through the scene
-// as the start program joins it, against levels seeded on the stages-server stand-in.
+// Top 10, random levels, search by share code and votes through the scene as the start program
+// joins it, against levels seeded on the stages-server stand-in.
 using UnityEngine;
 using Xunit;
 

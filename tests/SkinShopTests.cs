@@ -1,4 +1,4 @@
-// J13 (customize) and J14 (shop and bank) through the scene as the start program joins it.
+// Customize, and the shop and bank, through the scene as the start program joins it.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// J1 (start) and J20 (save and reload) through the scene as the start program joins it.
+// Start, and save and reload, through the scene as the start program joins it.
 using UnityEngine;
 using Xunit;
 

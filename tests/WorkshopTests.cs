@@ -1,5 +1,5 @@
-// J7 (the workshop editor, its test play and saving) and J8 (my levels) through the scene as the
-// start program joins it, with the editor's rules and the server's error paths.
+// The workshop editor, its test play and saving, and my levels through the scene as the start
+// program joins it, with the editor's rules and the server's error paths.
 using UnityEngine;
 using Xunit;
 
