@@ -150,7 +150,7 @@ public static partial class Scene
 			PlayerSkin skin = Add<PlayerSkin>("Player Skin - " + i, prefabs);
 			skin.id = i;
 			// Achievement skins cost nothing: unlocking one goes through SaveManager.BuySkin too.
-			skin.achievementSkin = i >= 31 && i <= 37;
+			skin.achievementSkin = i >= StoreManager.skinRate && i <= StoreManager.skinAbout;
 			skin.price = i == 0 || skin.achievementSkin ? 0 : 100 + 50 * i;
 			stages.playerSkins.Add(skin);
 		}
@@ -162,9 +162,9 @@ public static partial class Scene
 		shop.content = Obj("content", shop.transform).transform;
 		Buttons(shop, shop.content, "ButtonBack", "ButtonBuyCoins0", "ButtonBuyCoins1", "ButtonBuyCoins2", "ButtonBuyCoins3", "ButtonRestore");
 		shop.buttonWatchVideo = Button("ButtonWatchVideo", shop.content, shop);
-		shop.labelsPrices = new UILabel[4];
-		shop.labelsQtys = new UILabel[4];
-		for (int i = 0; i < 4; i++)
+		shop.labelsPrices = new UILabel[StoreManager.qtyCoins.Length];
+		shop.labelsQtys = new UILabel[StoreManager.qtyCoins.Length];
+		for (int i = 0; i < StoreManager.qtyCoins.Length; i++)
 		{
 			shop.labelsPrices[i] = Label("labelPrice" + i, shop.content);
 			shop.labelsQtys[i] = Label("labelQty" + i, shop.content);
@@ -363,9 +363,9 @@ public static partial class Scene
 		ingame.spriteBackgroundMask2 = Add<UISprite>("spriteBackgroundMask2", ingame.popupBuySolution);
 		Label("labelBuySolutions", ingame.popupBuySolution).text = Localization.Get("BuySolutions");
 		Buttons(ingame, ingame.popupBuySolution, "ButtonBackBuySolution");
-		ingame.labelsPrices = new UILabel[3];
-		ingame.labelsQtys = new UILabel[3];
-		for (int i = 0; i < 3; i++)
+		ingame.labelsPrices = new UILabel[StoreManager.qtySolutions.Length];
+		ingame.labelsQtys = new UILabel[StoreManager.qtySolutions.Length];
+		for (int i = 0; i < StoreManager.qtySolutions.Length; i++)
 		{
 			// The pack number is the name's character 11, as ButtonBuySolution reads it.
 			Transform pack = Obj("BuySolution" + i, ingame.popupBuySolution).transform;
