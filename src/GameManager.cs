@@ -201,10 +201,10 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Any other code leaves dir empty, so the arrow move carries no direction.
     /// </summary>
-    private void MoveDirectionalArrow(string currentIndex)
+    private void MoveDirectionalArrow(string floorString)
     {
         string dir = string.Empty;
-        switch (currentIndex)
+        switch (floorString)
         {
             case "DD":
                 dir = VSDefine.DOWN;
@@ -222,10 +222,10 @@ public class GameManager : MonoBehaviour
         directionalArrowMove = new DirectionalArrowMove(dir);
     }
 
-    private string GetDirectionalArrowDir(string currentIndex)
+    private string GetDirectionalArrowDir(string floorString)
     {
         string dir = string.Empty;
-        switch (currentIndex)
+        switch (floorString)
         {
             case "DD":
                 dir = VSDefine.DOWN;
@@ -243,34 +243,34 @@ public class GameManager : MonoBehaviour
         return dir;
     }
 
-    private bool IsDirectionalArrow(string currentIndex)
+    private bool IsDirectionalArrow(string floorString)
     {
-        return (currentIndex == VSDefine.DIRECTIONAL_ARROW_DOWN ||
-            currentIndex == VSDefine.DIRECTIONAL_ARROW_LEFT ||
-            currentIndex == VSDefine.DIRECTIONAL_ARROW_UP ||
-            currentIndex == VSDefine.DIRECTIONAL_ARROW_RIGHT);
+        return (floorString == VSDefine.DIRECTIONAL_ARROW_DOWN ||
+            floorString == VSDefine.DIRECTIONAL_ARROW_LEFT ||
+            floorString == VSDefine.DIRECTIONAL_ARROW_UP ||
+            floorString == VSDefine.DIRECTIONAL_ARROW_RIGHT);
     }
 
     /// <summary>
     /// Not used by the movement code here, which calls the axis-specific checks below.
     /// </summary>
-    private bool IndexIsBlocked(string currentIndex)
+    private bool IndexIsBlocked(string floorString)
     {
-        return (currentIndex == VSDefine.STEPPED_FLOOR ||
-            currentIndex == VSDefine.BLOCK ||
-            currentIndex == VSDefine.START);
+        return (floorString == VSDefine.STEPPED_FLOOR ||
+            floorString == VSDefine.BLOCK ||
+            floorString == VSDefine.START);
     }
 
     /// <summary>
     /// A vertical barrier blocks horizontal motion both when it is the target tile and when the
     /// player is already standing on one.
     /// </summary>
-    private bool IndexIsBlockedHorizontal(string currentIndex, Player player)
+    private bool IndexIsBlockedHorizontal(string floorString, Player player)
     {
-        return (currentIndex == VSDefine.STEPPED_FLOOR ||
-            currentIndex == VSDefine.BLOCK ||
-            currentIndex == VSDefine.START ||
-            currentIndex == VSDefine.BARRIER_VERTICAL ||
+        return (floorString == VSDefine.STEPPED_FLOOR ||
+            floorString == VSDefine.BLOCK ||
+            floorString == VSDefine.START ||
+            floorString == VSDefine.BARRIER_VERTICAL ||
             currentStage.stageFloorsInfo[player.indexVertical, player.indexHorizontal].value == VSDefine.BARRIER_VERTICAL);
     }
 
@@ -278,12 +278,12 @@ public class GameManager : MonoBehaviour
     /// The mirror of the horizontal check: a horizontal barrier stops vertical motion into or out
     /// of it.
     /// </summary>
-    private bool IndexIsBlockedVertical(string currentIndex, Player player)
+    private bool IndexIsBlockedVertical(string floorString, Player player)
     {
-        return (currentIndex == VSDefine.STEPPED_FLOOR ||
-            currentIndex == VSDefine.BLOCK ||
-            currentIndex == VSDefine.START ||
-            currentIndex == VSDefine.BARRIER_HORIZONTAL ||
+        return (floorString == VSDefine.STEPPED_FLOOR ||
+            floorString == VSDefine.BLOCK ||
+            floorString == VSDefine.START ||
+            floorString == VSDefine.BARRIER_HORIZONTAL ||
             currentStage.stageFloorsInfo[player.indexVertical, player.indexHorizontal].value == VSDefine.BARRIER_HORIZONTAL);
     }
 
@@ -345,7 +345,7 @@ public class GameManager : MonoBehaviour
 
         int targetIndex;
         float distance;
-        string currentIndex = string.Empty;
+        string floorString = string.Empty;
 
         // The tile under the player is enabled first so its stepped look shows during the move;
         // the check near the end disables it again unless the player stands on a portal or arrow.
@@ -364,18 +364,18 @@ public class GameManager : MonoBehaviour
                 // edge.
                 if (player.indexHorizontal > 0)
                 {
-                    currentIndex = currentStage.stageFloorsInfo[player.indexVertical, targetIndex].value;
+                    floorString = currentStage.stageFloorsInfo[player.indexVertical, targetIndex].value;
 
                     // Another player on the target tile blocks just like a wall.
-                    if (IndexIsBlockedHorizontal(currentIndex, player) ||
+                    if (IndexIsBlockedHorizontal(floorString, player) ||
                         currentStage.stageFloorsInfo[player.indexVertical, targetIndex].havePlayer)
                     {
-                        if ((currentIndex == VSDefine.STEPPED_FLOOR) && (!moved))
+                        if ((floorString == VSDefine.STEPPED_FLOOR) && (!moved))
                         {
                             currentStage.steppedFloors[player.indexVertical, targetIndex].CollisionAnimationHorizontal(player, UIWidget.Pivot.Left);
                         }
 
-                        if (IndexIsBlockedHorizontal(currentIndex, player) ||
+                        if (IndexIsBlockedHorizontal(floorString, player) ||
                             currentStage.stageFloorsInfo[player.indexVertical, targetIndex].havePlayer)
                         {
                             player.CollisionAnimation(UIWidget.Pivot.Left);
@@ -396,7 +396,7 @@ public class GameManager : MonoBehaviour
 
                         // A portal tile is marked by MoveToPortal, on the exit when the player
                         // goes through.
-                        if (currentIndex != VSDefine.PORTAL)
+                        if (floorString != VSDefine.PORTAL)
                         {
                             currentStage.stageFloorsInfo[player.indexVertical, targetIndex].SetPlayerInFloor(player);
                         }
@@ -405,21 +405,21 @@ public class GameManager : MonoBehaviour
 
                         // Barrier tiles count toward completion, since they also become stepped
                         // when left.
-                        if ((currentIndex == VSDefine.EMPTY_FLOOR) ||
-                            (currentIndex == VSDefine.BARRIER_HORIZONTAL) ||
-                            (currentIndex == VSDefine.BARRIER_VERTICAL))
+                        if ((floorString == VSDefine.EMPTY_FLOOR) ||
+                            (floorString == VSDefine.BARRIER_HORIZONTAL) ||
+                            (floorString == VSDefine.BARRIER_VERTICAL))
                         {
                             qtyEmptyFloorStepped++;
                         }
 
-                        if(currentIndex == VSDefine.PORTAL)
+                        if(floorString == VSDefine.PORTAL)
                         {
                             MoveToPortal(player, player.indexVertical, targetIndex, dir);
                         }
 
-                        if(IsDirectionalArrow(currentIndex))
+                        if(IsDirectionalArrow(floorString))
                         {
-                            MoveDirectionalArrow(currentIndex);
+                            MoveDirectionalArrow(floorString);
                         }
                     }
                 }
@@ -452,17 +452,17 @@ public class GameManager : MonoBehaviour
 
                 if (player.indexHorizontal < currentStage.width - 1)
                 {
-                    currentIndex = currentStage.stageFloorsInfo[player.indexVertical, targetIndex].value;
+                    floorString = currentStage.stageFloorsInfo[player.indexVertical, targetIndex].value;
 
-                    if (IndexIsBlockedHorizontal(currentIndex, player) ||
+                    if (IndexIsBlockedHorizontal(floorString, player) ||
                         currentStage.stageFloorsInfo[player.indexVertical, targetIndex].havePlayer)
                     {
-                        if ((currentIndex == VSDefine.STEPPED_FLOOR) && (!moved))
+                        if ((floorString == VSDefine.STEPPED_FLOOR) && (!moved))
                         {
                             currentStage.steppedFloors[player.indexVertical, targetIndex].CollisionAnimationHorizontal(player, UIWidget.Pivot.Right);
                         }
 
-                        if (IndexIsBlockedHorizontal(currentIndex, player) ||
+                        if (IndexIsBlockedHorizontal(floorString, player) ||
                             currentStage.stageFloorsInfo[player.indexVertical, targetIndex].havePlayer)
                         {
                             player.CollisionAnimation(UIWidget.Pivot.Right);
@@ -479,28 +479,28 @@ public class GameManager : MonoBehaviour
 
                         currentStage.stageFloorsInfo[player.indexVertical, player.indexHorizontal].havePlayer = false;
 
-                        if (currentIndex != VSDefine.PORTAL)
+                        if (floorString != VSDefine.PORTAL)
                         {
                             currentStage.stageFloorsInfo[player.indexVertical, targetIndex].SetPlayerInFloor(player);
                         }
 
                         moved = true;
 
-                        if ((currentIndex == VSDefine.EMPTY_FLOOR) ||
-                            (currentIndex == VSDefine.BARRIER_HORIZONTAL) ||
-                            (currentIndex == VSDefine.BARRIER_VERTICAL))
+                        if ((floorString == VSDefine.EMPTY_FLOOR) ||
+                            (floorString == VSDefine.BARRIER_HORIZONTAL) ||
+                            (floorString == VSDefine.BARRIER_VERTICAL))
                         {
                             qtyEmptyFloorStepped++;
                         }
 
-                        if (currentIndex == VSDefine.PORTAL)
+                        if (floorString == VSDefine.PORTAL)
                         {
                             MoveToPortal(player, player.indexVertical , targetIndex, dir);
                         }
 
-                        if (IsDirectionalArrow(currentIndex))
+                        if (IsDirectionalArrow(floorString))
                         {
-                            MoveDirectionalArrow(currentIndex);
+                            MoveDirectionalArrow(floorString);
                         }
                     }
                 }
@@ -529,17 +529,17 @@ public class GameManager : MonoBehaviour
 
                 if (player.indexVertical > 0)
                 {
-                    currentIndex = currentStage.stageFloorsInfo[targetIndex, player.indexHorizontal].value;
+                    floorString = currentStage.stageFloorsInfo[targetIndex, player.indexHorizontal].value;
 
-                    if (IndexIsBlockedVertical(currentIndex, player) ||
+                    if (IndexIsBlockedVertical(floorString, player) ||
                         currentStage.stageFloorsInfo[targetIndex, player.indexHorizontal].havePlayer)
                     {
-                        if ((currentIndex == VSDefine.STEPPED_FLOOR) && (!moved))
+                        if ((floorString == VSDefine.STEPPED_FLOOR) && (!moved))
                         {
                             currentStage.steppedFloors[targetIndex, player.indexHorizontal].CollisionAnimationVertical(player, UIWidget.Pivot.Top);
                         }
 
-                        if (IndexIsBlockedVertical(currentIndex, player) ||
+                        if (IndexIsBlockedVertical(floorString, player) ||
                             currentStage.stageFloorsInfo[targetIndex, player.indexHorizontal].havePlayer)
                         {
                             player.CollisionAnimation(UIWidget.Pivot.Top);
@@ -556,28 +556,28 @@ public class GameManager : MonoBehaviour
 
                         currentStage.stageFloorsInfo[player.indexVertical, player.indexHorizontal].havePlayer = false;
 
-                        if (currentIndex != VSDefine.PORTAL)
+                        if (floorString != VSDefine.PORTAL)
                         {
                             currentStage.stageFloorsInfo[targetIndex, player.indexHorizontal].SetPlayerInFloor(player);
                         }
 
                         moved = true;
 
-                        if ((currentIndex == VSDefine.EMPTY_FLOOR) ||
-                            (currentIndex == VSDefine.BARRIER_HORIZONTAL) ||
-                            (currentIndex == VSDefine.BARRIER_VERTICAL))
+                        if ((floorString == VSDefine.EMPTY_FLOOR) ||
+                            (floorString == VSDefine.BARRIER_HORIZONTAL) ||
+                            (floorString == VSDefine.BARRIER_VERTICAL))
                         {
                             qtyEmptyFloorStepped++;
                         }
 
-                        if(currentIndex == VSDefine.PORTAL)
+                        if(floorString == VSDefine.PORTAL)
                         {
                             MoveToPortal(player, targetIndex, player.indexHorizontal, dir);
                         }
 
-                        if (IsDirectionalArrow(currentIndex))
+                        if (IsDirectionalArrow(floorString))
                         {
-                            MoveDirectionalArrow(currentIndex);
+                            MoveDirectionalArrow(floorString);
                         }
                     }
                 }
@@ -607,17 +607,17 @@ public class GameManager : MonoBehaviour
 
                 if (player.indexVertical < currentStage.height - 1)
                 {
-                    currentIndex = currentStage.stageFloorsInfo[targetIndex, player.indexHorizontal].value;
+                    floorString = currentStage.stageFloorsInfo[targetIndex, player.indexHorizontal].value;
 
-                    if (IndexIsBlockedVertical(currentIndex, player) ||
+                    if (IndexIsBlockedVertical(floorString, player) ||
                         currentStage.stageFloorsInfo[targetIndex, player.indexHorizontal].havePlayer)
                     {
-                        if ((currentIndex == VSDefine.STEPPED_FLOOR) && (!moved))
+                        if ((floorString == VSDefine.STEPPED_FLOOR) && (!moved))
                         {
                             currentStage.steppedFloors[targetIndex, player.indexHorizontal].CollisionAnimationVertical(player, UIWidget.Pivot.Bottom);
                         }
 
-                        if (IndexIsBlockedVertical(currentIndex, player) ||
+                        if (IndexIsBlockedVertical(floorString, player) ||
                             currentStage.stageFloorsInfo[targetIndex, player.indexHorizontal].havePlayer)
                         {
                             player.CollisionAnimation(UIWidget.Pivot.Bottom);
@@ -634,27 +634,27 @@ public class GameManager : MonoBehaviour
 
                         currentStage.stageFloorsInfo[player.indexVertical, player.indexHorizontal].havePlayer = false;
 
-                        if (currentIndex != VSDefine.PORTAL)
+                        if (floorString != VSDefine.PORTAL)
                         {
                             currentStage.stageFloorsInfo[targetIndex, player.indexHorizontal].SetPlayerInFloor(player);
                         }
                         moved = true;
 
-                        if ((currentIndex == VSDefine.EMPTY_FLOOR) ||
-                            (currentIndex == VSDefine.BARRIER_HORIZONTAL) ||
-                            (currentIndex == VSDefine.BARRIER_VERTICAL))
+                        if ((floorString == VSDefine.EMPTY_FLOOR) ||
+                            (floorString == VSDefine.BARRIER_HORIZONTAL) ||
+                            (floorString == VSDefine.BARRIER_VERTICAL))
                         {
                             qtyEmptyFloorStepped++;
                         }
 
-                        if(currentIndex == VSDefine.PORTAL)
+                        if(floorString == VSDefine.PORTAL)
                         {
                             MoveToPortal(player, targetIndex, player.indexHorizontal, dir);
                         }
 
-                        if (IsDirectionalArrow(currentIndex))
+                        if (IsDirectionalArrow(floorString))
                         {
-                            MoveDirectionalArrow(currentIndex);
+                            MoveDirectionalArrow(floorString);
                         }
                     }
                 } else
@@ -698,11 +698,11 @@ public class GameManager : MonoBehaviour
 
             // playerIndex holds the tile the player started this step on; the value is read after
             // any STEPPED_FLOOR write above.
-            currentIndex = currentStage.stageFloorsInfo[playerIndex[0], playerIndex[1]].value;
-            if ((currentIndex == VSDefine.EMPTY_FLOOR) ||
-                (currentIndex == "PN") ||
-                (currentIndex == "PI") ||
-                (currentIndex == VSDefine.STEPPED_FLOOR))
+            floorString = currentStage.stageFloorsInfo[playerIndex[0], playerIndex[1]].value;
+            if ((floorString == VSDefine.EMPTY_FLOOR) ||
+                (floorString == "PN") ||
+                (floorString == "PI") ||
+                (floorString == VSDefine.STEPPED_FLOOR))
             {
                 currentStage.steppedFloors[playerIndex[0], playerIndex[1]].Animate(1, dir);
             }
@@ -761,14 +761,14 @@ public class GameManager : MonoBehaviour
     public void WillMove(Player player, string dir)
     {
         string nextMove = string.Empty;
-        string currentIndex;
+        string floorString;
         switch (dir)
         {
             case VSDefine.LEFT:
                 for (int indexHorizontal = player.indexHorizontal - 1; indexHorizontal >= 0; indexHorizontal--)
                 {
-                    currentIndex = currentStage.stageFloorsInfo[player.indexVertical, indexHorizontal].value;
-                    if (!IndexIsBlockedHorizontal(currentIndex, player))
+                    floorString = currentStage.stageFloorsInfo[player.indexVertical, indexHorizontal].value;
+                    if (!IndexIsBlockedHorizontal(floorString, player))
                     {
                         nextMove = dir;
                         indexHorizontal = -1;
@@ -778,8 +778,8 @@ public class GameManager : MonoBehaviour
             case VSDefine.RIGHT:
                 for (int indexHorizontal = player.indexHorizontal + 1; indexHorizontal < currentStage.width; indexHorizontal++)
                 {
-                    currentIndex = currentStage.stageFloorsInfo[player.indexVertical, indexHorizontal].value;
-                    if (!IndexIsBlockedHorizontal(currentIndex, player))
+                    floorString = currentStage.stageFloorsInfo[player.indexVertical, indexHorizontal].value;
+                    if (!IndexIsBlockedHorizontal(floorString, player))
                     {
                         nextMove = dir;
                         indexHorizontal = 999;
@@ -789,8 +789,8 @@ public class GameManager : MonoBehaviour
             case VSDefine.UP:
                 for (int indexVertical = player.indexVertical - 1; indexVertical >= 0; indexVertical--)
                 {
-                    currentIndex = currentStage.stageFloorsInfo[indexVertical, player.indexHorizontal].value;
-                    if (!IndexIsBlockedVertical(currentIndex, player))
+                    floorString = currentStage.stageFloorsInfo[indexVertical, player.indexHorizontal].value;
+                    if (!IndexIsBlockedVertical(floorString, player))
                     {
                         nextMove = dir;
                         indexVertical = -1;
@@ -800,8 +800,8 @@ public class GameManager : MonoBehaviour
             case VSDefine.DOWN:
                 for (int indexVertical = player.indexVertical + 1; indexVertical < currentStage.height; indexVertical++)
                 {
-                    currentIndex = currentStage.stageFloorsInfo[indexVertical, player.indexHorizontal].value;
-                    if (!IndexIsBlockedVertical(currentIndex, player))
+                    floorString = currentStage.stageFloorsInfo[indexVertical, player.indexHorizontal].value;
+                    if (!IndexIsBlockedVertical(floorString, player))
                     {
                         nextMove = dir;
                         indexVertical = 999;
