@@ -256,6 +256,7 @@ public class ScreenWorkshop : MonoBehaviour, IScreen
 		canPauseSaveOrRestart = true;
 		GameManager.Instance.workshopMode = true;
 		StageManager.Instance.qtyRestart = 0;
+		ScreenManager.Instance.screenIngame.ResetScreen();
 
 		ScreenManager.Instance.EnableGameScreenAndStartPlaying();
 		WorkshopManager.Instance.CreateStageString();

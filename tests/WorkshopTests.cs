@@ -206,6 +206,21 @@ public class WorkshopTests
 	}
 
 	[Fact]
+	public void AHintLeftOnACampaignStageIsOffInTestPlay()
+	{
+		using (TestGame game = new TestGame())
+		{
+			game.Do("tap ButtonPlay", "tap ButtonChapter", "tap ButtonStage", "tap ButtonSolution", "tap ButtonYesSolution");
+			game.Do("tap ButtonBack", "tap ButtonBack", "tap ButtonBack", "tap ButtonWorkshop");
+			SmallBoard(game);
+			game.Do("tap ButtonTest");
+			game.Play("rd");
+			Assert.DoesNotContain("Exception", game.Log.ToString());
+			Assert.Contains("board 2x2 (2/3 stepped)", game.Look());
+		}
+	}
+
+	[Fact]
 	public void ServerDownOrNoConnectionSaysSo()
 	{
 		using (TestGame game = new TestGame())
